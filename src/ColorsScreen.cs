@@ -1,0 +1,191 @@
+using UnityEngine;
+
+/// <summary>
+/// Theme picker; marks the current colour pack with a trailing asterisk and applies a new pack on
+/// selection.
+/// </summary>
+public class ColorsScreen : BasicScreen
+{
+	public ButtonClickCallback backButtonCallback;
+	public ButtonClickCallback daytimeButtonCallback;
+	public ButtonClickCallback nighttimeButtonCallback;
+	public ButtonClickCallback spacetimeButtonCallback;
+	public ButtonClickCallback ragtimeButtonCallback;
+	public ButtonClickCallback partytimeButtonCallback;
+	public FontController daytimeController;
+	public FontController nighttimeController;
+	public FontController spacetimeController;
+	public FontController ragtimeController;
+	public FontController partytimeController;
+	
+	void OnEnable()
+	{
+		// The asterisk is appended on every enable and never removed in OnDisable, so reopening
+		// this screen adds another one each time.
+		switch(ColorAgent.GetCurrentColorPack().type)
+		{
+		case ColorAgent.ColorPackType.Daytime:
+			if(daytimeController)
+				daytimeController.displayString += "*";
+			break;
+		case ColorAgent.ColorPackType.Nighttime:
+			if(nighttimeController)
+				nighttimeController.displayString += "*";
+			break;
+		case ColorAgent.ColorPackType.Spacetime:
+			if(spacetimeController)
+				spacetimeController.displayString += "*";
+			break;
+		case ColorAgent.ColorPackType.Ragtime:
+			if(ragtimeController)
+				ragtimeController.displayString += "*";
+			break;
+		case ColorAgent.ColorPackType.Partytime:
+			if(partytimeController)
+				partytimeController.displayString += "*";
+			break;
+		}
+		
+		// Each handler added here is removed in OnDisable; the two lists must stay paired or
+		// presses fire twice after re-enabling.
+		ButtonClickCallback callback = backButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnBackButtonPress;
+			callback.EnableButton();
+		}
+		callback = daytimeButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnDaytimeButtonPress;
+			callback.EnableButton();
+		}
+		callback = nighttimeButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnNighttimeButtonPress;
+			callback.EnableButton();
+		}
+		callback = spacetimeButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnSpacetimeButtonPress;
+			callback.EnableButton();
+		}
+		callback = ragtimeButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnRagtimeButtonPress;
+			callback.EnableButton();
+		}
+		callback = partytimeButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnPartytimeButtonPress;
+			callback.EnableButton();
+		}
+		
+		// The hardware back button goes to the same handler as the on-screen back button.
+		if (AndroidButtonAgent.instance)
+			AndroidButtonAgent.instance.OnBackButton += OnBackButtonPress;
+	}
+	
+	void OnDisable()
+	{
+		// Buttons are disabled before their handler is removed so no press lands between the two
+		// steps.
+		ButtonClickCallback callback = backButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnBackButtonPress;
+		}
+		callback = daytimeButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnDaytimeButtonPress;
+		}
+		callback = nighttimeButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnNighttimeButtonPress;
+		}
+		callback = spacetimeButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnSpacetimeButtonPress;
+		}
+		callback = ragtimeButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnRagtimeButtonPress;
+		}
+		callback = partytimeButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnPartytimeButtonPress;
+		}
+		
+		if (AndroidButtonAgent.instance)
+			AndroidButtonAgent.instance.OnBackButton -= OnBackButtonPress;
+	}
+	
+	/// <summary>
+	/// Returns to whichever screen pushed this one.
+	/// </summary>
+	void OnBackButtonPress()
+	{
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		ScreenAgent.PopScreen();
+	}
+	
+	/// <summary>
+	/// Every theme choice reports the same achievement, then applies the pack and unwinds the whole
+	/// screen stack rather than one level.
+	/// </summary>
+	void OnDaytimeButtonPress()
+	{
+		GooglePlayGameServicesAgent.updateAchievement(GooglePlayGameServicesAgent.AchievementType.lightsAndSounds);
+		
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		ColorAgent.ChangeToColorPack(ColorAgent.ColorPackType.Daytime);
+		ScreenAgent.PopToBottomScreen();
+	}
+	void OnNighttimeButtonPress()
+	{
+		GooglePlayGameServicesAgent.updateAchievement(GooglePlayGameServicesAgent.AchievementType.lightsAndSounds);
+		
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		ColorAgent.ChangeToColorPack(ColorAgent.ColorPackType.Nighttime);
+		ScreenAgent.PopToBottomScreen();
+	}
+	void OnSpacetimeButtonPress()
+	{
+		GooglePlayGameServicesAgent.updateAchievement(GooglePlayGameServicesAgent.AchievementType.lightsAndSounds);
+		
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		ColorAgent.ChangeToColorPack(ColorAgent.ColorPackType.Spacetime);
+		ScreenAgent.PopToBottomScreen();
+	}
+	void OnRagtimeButtonPress()
+	{
+		GooglePlayGameServicesAgent.updateAchievement(GooglePlayGameServicesAgent.AchievementType.lightsAndSounds);
+		
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		ColorAgent.ChangeToColorPack(ColorAgent.ColorPackType.Ragtime);
+		ScreenAgent.PopToBottomScreen();
+	}
+	void OnPartytimeButtonPress()
+	{
+		GooglePlayGameServicesAgent.updateAchievement(GooglePlayGameServicesAgent.AchievementType.lightsAndSounds);
+		
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		ColorAgent.ChangeToColorPack(ColorAgent.ColorPackType.Partytime);
+		ScreenAgent.PopToBottomScreen();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GPGSManager : MonoBehaviour 
+{
+	// Use this for initialization
+	void Start () 
+	{
+		PlayGameServices.enableDebugLog(true);
+		PlayGameServices.authenticate();
+	}
+}

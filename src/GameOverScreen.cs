@@ -1,0 +1,163 @@
+using UnityEngine;
+
+/// <summary>
+/// Final score screen; stops the game, fills in score and tallies, and prepares sharing.
+/// </summary>
+public class GameOverScreen : BasicScreen
+{
+	public FontController smallScoreController;
+	public FontController bigScoreController;
+	public FontController scoreDescriptionController;
+	public FontController goalPostController;
+	public FontController goalController;
+	public FontController bonusController;
+	public ButtonClickCallback newGameButtonClickCallback;
+	public ButtonClickCallback shareButtonCallback;
+	public ButtonClickCallback titleButtonCallback;
+	public ButtonClickCallback themeButtonCallback;
+	public ButtonClickCallback scoreButtonCallback;
+	
+	void OnEnable()
+	{
+		// Gameplay is stopped first so the score read below can no longer change.
+		GameAgent.Disable();
+		
+		ScoreAgent.Score scoreStruct = ScoreAgent.GetCurrentScoreStruct();
+		// "n0" adds group separators, so the character count includes them: 1,234,567 is 9
+		// characters and uses the small controller, 12,345,678 is 10 and uses the big one.
+		string scoreString = scoreStruct.totalScore.ToString("n0");
+		int scoreCharactorCount = scoreString.Length;
+		
+		if(smallScoreController)
+		{
+			smallScoreController.enabled = scoreCharactorCount <= 9;
+			smallScoreController.displayString = scoreString;
+		}
+		if(bigScoreController)
+		{
+			bigScoreController.enabled = scoreCharactorCount > 9; //we need two separate score controllers or markit up might crash on large scores
+			bigScoreController.displayString = scoreString;
+		}
+		if(goalPostController)
+			goalPostController.displayString = scoreStruct.numGoalPosts.ToString("n0");
+		if(goalController)
+			goalController.displayString = scoreStruct.numGoals.ToString("n0");
+		if(bonusController)
+			bonusController.displayString = scoreStruct.numBonusGoals.ToString("n0");
+		if(scoreDescriptionController)
+			scoreDescriptionController.displayString = ScoreAgent.GetIsNewHighScore() ? "high score:" : "final score:";
+			
+		ButtonClickCallback callback = newGameButtonClickCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnNewGameButtonPress;
+			callback.EnableButton();
+		}
+		callback = shareButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnShareButtonPress;
+			callback.EnableButton();
+		}
+		callback = titleButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnTitleButtonPress;
+			callback.EnableButton();
+		}
+		callback = themeButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnThemeButtonPress;
+			callback.EnableButton();
+		}
+		callback = scoreButtonCallback;
+		if (callback != null)
+		{
+			callback.OnButtonPress += OnScoreButtonPress;
+			callback.EnableButton();
+		}
+		
+		// Both sharing steps run on every enable, before the share button can be pressed.
+		SocialAgent.AttachCallBack(); //sharing requires special setup for win phones
+		ScreenshotAgent.TakeScreenshot(); //sharing requires us to take a screen shot
+	}
+	
+	void OnDisable()
+	{
+		ButtonClickCallback callback = newGameButtonClickCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnNewGameButtonPress;
+		}
+		callback = shareButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnShareButtonPress;
+		}
+		callback = titleButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnTitleButtonPress;
+		}
+		callback = themeButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnThemeButtonPress;
+		}
+		callback = scoreButtonCallback;
+		if (callback != null)
+		{
+			callback.DisableButton();
+			callback.OnButtonPress -= OnScoreButtonPress;
+		}
+	}
+
+	/// <summary>
+	/// New game pops back to the game screen underneath instead of pushing a fresh one.
+	/// </summary>
+	void OnNewGameButtonPress()
+	{
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		ScreenAgent.PopScreen();
+	}
+	
+	void OnThemeButtonPress()
+	{
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		ScreenAgent.PushScreen(ScreenAgent.ScreenType.Colors);
+	}
+	
+	void OnShareButtonPress()
+	{
+		// Sharing is skipped in the editor; the share dialog only opens when the player is already
+		// signed in.
+		if(!Application.isEditor)
+		{
+			GooglePlayGameServicesAgent.ActivateGPGS();
+			
+			GooglePlayGameServicesAgent.SetHasConnectedGPGS(true);
+			if(PlayGameServices.isSignedIn())
+			{
+				PlayGameServices.showShareDialog(string.Empty + ScoreAgent.GetCurrentScoreStruct().totalScore.ToString("n0") + " - Try and stop me! #circlestop", "https://play.google.com/store/apps/details?id=com.velratia.circlestop");
+			}
+		}
+	}
+	
+	void OnTitleButtonPress()
+	{
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		// ChangeToScreen replaces the stack rather than pushing, so back will not return here.
+		ScreenAgent.ChangeToScreen(ScreenAgent.ScreenType.Title);
+	}
+	
+	void OnScoreButtonPress()
+	{
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.MenuSelect);
+		ScreenAgent.PushScreen(ScreenAgent.ScreenType.HighScores);
+	}
+}
