@@ -1271,7 +1271,7 @@ public class GameAgent : MonoBehaviour
 						}
 
 						// Score.
-						multiTargetScoreSum += (ulong)Mathf.RoundToInt(scoreGoal * currentComboMultiplier * ((speed - baseSpeed) / (maxSpeed - baseSpeed) * (scoreSpeedRange - 1) + 1));
+						multiTargetScoreSum += (ulong)Mathf.RoundToInt(scoreGoalPost * currentComboMultiplier * ((speed - baseSpeed) / (maxSpeed - baseSpeed) * (scoreSpeedRange - 1) + 1));
 						// Per-target points go into multiTargetScoreSum, not score. They reach
 						// score only when the last target is hit.
 						goalPostsScore++;
@@ -1303,7 +1303,7 @@ public class GameAgent : MonoBehaviour
 						}
 
 						// Score.
-						multiTargetScoreSum += (ulong)Mathf.RoundToInt(scoreGoalPost * currentComboMultiplier * ((speed - baseSpeed) / (maxSpeed - baseSpeed) * (scoreSpeedRange - 1) + 1));
+						multiTargetScoreSum += (ulong)Mathf.RoundToInt(scoreGoal * currentComboMultiplier * ((speed - baseSpeed) / (maxSpeed - baseSpeed) * (scoreSpeedRange - 1) + 1));
 						goalsScore++;
 
 						// Achievements.
