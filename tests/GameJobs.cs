@@ -65,4 +65,220 @@ public class GameJobs : GameTest
 		Assert.NotEqual(goal, GoalCell);
 		Assert.Equal(View.CellOf(Named("Goal").transform.position), GoalCell);
 	}
+
+	[Fact]
+	public void G04_HoldingAlongARailScoresEachCellAndTheFarPostDoubles()
+	{
+		Play(weights: RailOnly, bonusWeight: 0);
+		Assert.Equal(GameAgent.GoalType.Rail, Goal);
+		int length = (int)Get(Game, "railLength");
+		int goal = GoalCell;
+		int far = (goal + length + 1) % 32;
+		bool forward = GameAgent.isCounterClockwise;
+		WaitFor(() => Head == (forward ? goal : far));
+		Engine.Press(240, 200);
+		WaitFor(() => Head == (forward ? far : goal));
+		Engine.Release();
+		Engine.Frame();
+		Assert.Equal((ulong)(22 + 50 * length + 300), Score);
+		Assert.Equal("", Strikes);
+		Assert.Equal(12.05f, Speed, 3);
+		Assert.Equal(1, Count("sound: play ComboHit"));
+		Assert.Equal(length + 1, Count("sound: play RailHit"));
+		Assert.False((bool)Get(Game, "isGrinding"));
+	}
+
+	[Fact]
+	public void G05_EachTargetGrowsASeedAndTheLastStartsTheNextGoal()
+	{
+		Play(weights: MultiOnly, bonusWeight: 0);
+		System.Collections.Generic.List<int> targets = new System.Collections.Generic.List<int>((System.Collections.Generic.List<int>)Get(Game, "multiPositions"));
+		Assert.InRange(targets.Count, 2, 3);
+		WaitFor(() => targets.Contains(Head));
+		int first = Head;
+		Engine.Tap(240, 200);
+		Assert.NotNull(Named("ExplosionSeed"));
+		Assert.DoesNotContain("sprite MultiTarget at cell " + first, View.Describe());
+		targets.Remove(first);
+		foreach (int cell in targets)
+			TapAt(cell);
+		Engine.Frame();
+		Assert.Null(Named("ExplosionSeed"));
+		Assert.Equal(GameAgent.GoalType.MultiTarget, Goal);
+		Assert.Equal((ulong)(150 * (targets.Count + 1) * (targets.Count + 1)), Score);
+		Assert.Equal(1, Count("sound: play BonusGoalHit"));
+	}
+
+	[Fact]
+	public void G06_ABonusGoalAppearsAwayFromTheGoalAndScoresFourHundred()
+	{
+		Play(weights: StationaryOnly, bonusWeight: 100000);
+		TapAt(GoalCell);
+		float scheduled = Time.time;
+		WaitFor(() => Named("BonusGoal(Clone)") != null);
+		Assert.InRange(Time.time - scheduled, 2.5f, 7.5f);
+		int bonus = (int)Get(Game, "bonusGoalIndex");
+		Assert.True(System.Math.Abs(bonus - GoalCell) > 1);
+		ulong before = Score;
+		TapAt(bonus);
+		Assert.Equal(before + 525, Score);
+		Assert.Equal(1ul, (ulong)Get(Game, "bonusGoalsScore"));
+		Assert.Equal(1, Count("sound: play BonusGoalHit"));
+
+		Play(weights: StationaryOnly, bonusWeight: 100000);
+		TapAt(GoalCell);
+		WaitFor(() => Named("BonusGoal(Clone)") != null);
+		float appeared = Time.time;
+		WaitFor(() => Named("BonusGoal(Clone)") == null);
+		Assert.Equal(7f, Time.time - appeared, 1);
+	}
+
+	[Fact]
+	public void G07_MissesStrikeAndTheThirdEndsTheRun()
+	{
+		Play(weights: StationaryOnly, bonusWeight: 0);
+		GameScreen hud = Find<GameScreen>();
+		TapAt(GoalCell);
+		Miss();
+		Assert.Equal("X", Strikes);
+		Assert.True(hud.miss1Sprite.enabled);
+		Assert.Equal(1, Count("vibrate"));
+		Assert.Equal(1, Count("sound: play MissHit"));
+		Assert.Equal(11.825f, Speed, 3);
+		Engine.Tap(240, 200);
+		Assert.Equal("X", Strikes);
+		Engine.Wait(0.8f);
+		Miss();
+		Engine.Wait(0.8f);
+		Miss();
+		Assert.Equal("XXX", Strikes);
+		Assert.Equal(87ul, ScoreAgent.GetHighScores()[0].totalScore);
+		Engine.Wait(1.4f);
+		Assert.Equal("GameScreen", Top);
+		Engine.Wait(0.2f);
+		Assert.Equal("GameOverScreen", Top);
+		Assert.Equal(1, Count("sound: play GameOver"));
+	}
+
+	[Fact]
+	public void G08_PauseStopsTheRunAndItsButtonsLeadOn()
+	{
+		Play(weights: StationaryOnly, bonusWeight: 0);
+		TapAt(GoalCell);
+		Press("pauseButtonCallback");
+		Assert.Equal("PauseScreen", Top);
+		Assert.True(GameAgent.isPaused());
+		Assert.Contains("sound: pause BackgroundMusic (loop)", Engine.log);
+		Assert.Contains("sound: pause one-shots", Engine.log);
+		Assert.Contains("current score:", Texts);
+		Assert.Contains("87", Texts);
+		int head = Head;
+		Engine.Wait(1f);
+		Assert.Equal(head, Head);
+		Press("playButtonCallback");
+		Assert.Equal("GameScreen", Top);
+		Assert.True(GameAgent.IsPlaying());
+		Assert.Contains("sound: resume BackgroundMusic (loop)", Engine.log);
+		Assert.Equal(87ul, Score);
+
+		Press("pauseButtonCallback");
+		Press("settingsButtonCallback");
+		Assert.Equal("SettingsScreen", Top);
+		Press("backButtonCallback");
+		Press("scoreButtonCallback");
+		Assert.Equal("HighScoresScreen", Top);
+		Press("backButtonCallback");
+		Assert.Equal("PauseScreen", Top);
+		Press("restartButtonCallback");
+		Assert.True(GameAgent.IsPlaying());
+		Assert.Equal(0ul, Score);
+		Press("pauseButtonCallback");
+		Press("menuButtonCallback");
+		Assert.Equal(new[] { "TitleScreen" }, Screens);
+		Assert.False(GameAgent.IsPlaying());
+	}
+
+	private static void EndRun()
+	{
+		for (int i = 0; i < 3; ++i)
+		{
+			Miss();
+			Engine.Wait(0.8f);
+		}
+		WaitFor(() => Top == "GameOverScreen");
+		Engine.Wait(Stay);
+	}
+
+	[Fact]
+	public void G09_GameOverShowsTheScoreAndLeadsOn()
+	{
+		Play(weights: StationaryOnly, bonusWeight: 0);
+		TapAt(GoalCell);
+		EndRun();
+		Assert.Contains("high score:", Texts);
+		Assert.Contains("87", Texts);
+		Assert.NotNull(ScreenshotAgent.GetScreenshot());
+		Press("shareButtonCallback");
+		Assert.DoesNotContain(Engine.log, l => l.StartsWith("GPGS showShareDialog"));
+		Assert.True(PlayGameServices.isSignedIn());
+		Press("shareButtonCallback");
+		Assert.Contains("GPGS showShareDialog 87 - Try and stop me! #circlestop https://play.google.com/store/apps/details?id=com.velratia.circlestop", Engine.log);
+		Press("themeButtonCallback");
+		Assert.Equal("ColorsScreen", Top);
+		Press("backButtonCallback");
+		Press("scoreButtonCallback");
+		Assert.Equal("HighScoresScreen", Top);
+		Press("backButtonCallback");
+		for (int i = 0; i < 10; ++i)
+			ScoreAgent.AddScore(1000, 1, 0, 0);
+		Press("newGameButtonClickCallback");
+		Assert.Equal(new[] { "GameScreen" }, Screens);
+		Assert.True(GameAgent.IsPlaying());
+		EndRun();
+		Assert.Contains("final score:", Texts);
+		Press("titleButtonCallback");
+		Assert.Equal(new[] { "TitleScreen" }, Screens);
+	}
+
+	[Fact]
+	public void G10_TheMenuOpensEachScreenAndBackReturns()
+	{
+		Launch();
+		Engine.Wait(Stay);
+		Press("menuButtonCallback");
+		Assert.Equal("MenuScreen", Top);
+		foreach ((string button, string screen) in new[] { ("colorsButtonCallback", "ColorsScreen"), ("modesButtonCallback", "ModesScreen"), ("highScoresButtonCallback", "HighScoresScreen"), ("settingsButtonCallback", "SettingsScreen") })
+		{
+			Press(button);
+			Assert.Equal(screen, Top);
+			Press("backButtonCallback");
+			Assert.Equal("MenuScreen", Top);
+		}
+		Press("backButtonCallback");
+		Assert.Equal(new[] { "TitleScreen" }, Screens);
+	}
+
+	[Fact]
+	public void G11_AThemeIsMarkedAppliedAndUnwindsToTheGame()
+	{
+		Launch();
+		Engine.Wait(Stay);
+		Press("menuButtonCallback");
+		Press("colorsButtonCallback");
+		Assert.Contains("daytime*", Texts);
+		Press("nighttimeButtonCallback");
+		Assert.Equal(new Color(0.05f, 0.05f, 0.05f), Camera.main.backgroundColor);
+		Assert.Contains("YOUR_ACHIEVEMENT_ID_C", PlayGameServices.unlockedAchievements);
+		Assert.Equal(new[] { "GameScreen" }, Screens);
+		Press("pauseButtonCallback");
+		Press("menuButtonCallback");
+		Press("menuButtonCallback");
+		Press("colorsButtonCallback");
+		Assert.Contains("nighttime*", Texts);
+		Press("partytimeButtonCallback");
+		Color party = ColorAgent.GetCurrentColorPack().goalColor;
+		Press("pauseButtonCallback");
+		Press("restartButtonCallback");
+		Assert.NotEqual(party, ColorAgent.GetCurrentColorPack().goalColor);
+	}
 }
