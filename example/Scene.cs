@@ -16,13 +16,15 @@ public static class Scene
 	public const int NotBonusWeight = 90;
 	public const int BonusWeight = 10;
 
-	// Hint counters and texts for the hints the game raises; the others stay empty.
+	// Hint counters and texts for the hints the game raises; the others stay empty. A goal's
+	// hints count from 2: ScreenAgent's first push of the game screen starts a run under the
+	// title, and its first goal counts once.
 	private static readonly (string hint, int counter, string text)[] Hints =
 	{
-		("RailHint", 1, "Hold your finger down along the rail"),
-		("MultiHint", 1, "Stop on every target"),
+		("RailHint", 2, "Hold your finger down along the rail"),
+		("MultiHint", 2, "Stop on every target"),
 		("CircleStop101", 3, "Stop the circle right on the goal"),
-		("GoalTarget", 1, "Tap when the head reaches the goal"),
+		("GoalTarget", 2, "Tap when the head reaches the goal"),
 		("BonusHit1", 1, "Bonus! Catch them before they fade"),
 		("BonusHit2", 2, "Another bonus!"),
 		("Combo1", 1, "Combo: hit again quickly"),

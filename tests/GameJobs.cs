@@ -198,7 +198,7 @@ public class GameJobs : GameTest
 		Assert.False(GameAgent.IsPlaying());
 	}
 
-	private static void EndRun()
+	protected static void EndRun()
 	{
 		for (int i = 0; i < 3; ++i)
 		{
@@ -280,5 +280,182 @@ public class GameJobs : GameTest
 		Press("pauseButtonCallback");
 		Press("restartButtonCallback");
 		Assert.NotEqual(party, ColorAgent.GetCurrentColorPack().goalColor);
+	}
+
+	[Fact]
+	public void G12_HighScoresAreKeptAcrossRestartsAndGoToTheLeaderboard()
+	{
+		string prefs = TempPrefs();
+		Launch(prefs: prefs);
+		Engine.Wait(Stay);
+		Press("menuButtonCallback");
+		Press("highScoresButtonCallback");
+		Assert.Contains("No scores yet!", Texts);
+
+		Play(weights: StationaryOnly, bonusWeight: 0, prefs: prefs);
+		TapAt(GoalCell);
+		EndRun();
+
+		Launch(prefs: prefs);
+		Engine.Wait(Stay);
+		Press("menuButtonCallback");
+		Press("highScoresButtonCallback");
+		Assert.Contains("87\n", Texts);
+		Press("gameCenterButtonCallback");
+		Assert.Contains("GPGS submitScore LEADERBOARD_ID_PLACEHOLDER 87", Engine.log);
+		Assert.Contains("GPGS showLeaderboard LEADERBOARD_ID_PLACEHOLDER AllTime", Engine.log);
+		Assert.True(GooglePlayGameServicesAgent.GetHasConnectedGPGS());
+	}
+
+	[Fact]
+	public void G13_SettingsSwitchAndAreKeptAcrossRestarts()
+	{
+		string prefs = TempPrefs();
+		Launch(prefs: prefs);
+		Engine.Wait(Stay);
+		Press("menuButtonCallback");
+		Press("settingsButtonCallback");
+		SettingsScreen settings = Find<SettingsScreen>();
+		Assert.Equal(new[] { "on", "on", "on" }, new[] { settings.audioValueController.displayString, settings.vibrateValueController.displayString, settings.hintsValueController.displayString });
+		Press("audioButtonCallback");
+		Assert.True(SoundAgent.isMuted());
+		Engine.log.Clear();
+		Press("vibrateButtonCallback");
+		Assert.Equal("off", settings.vibrateValueController.displayString);
+		Assert.False(DeviceAgent.ShouldVibrate());
+		Press("vibrateButtonCallback");
+		Assert.Equal(new[] { "vibrate" }, Engine.log.ToArray());
+		Press("hintsButtonCallback");
+		Assert.False(HintAgent.GetGlobalHintDisplay());
+		Press("websiteButtonCallback");
+		Assert.Contains("open URL: https://www.game-studio.example/", Engine.log);
+
+		Launch(prefs: prefs);
+		Engine.Wait(Stay);
+		Press("menuButtonCallback");
+		Press("settingsButtonCallback");
+		settings = Find<SettingsScreen>();
+		Assert.Equal(new[] { "off", "on", "off" }, new[] { settings.audioValueController.displayString, settings.vibrateValueController.displayString, settings.hintsValueController.displayString });
+		Assert.Contains("off", Texts);
+		Assert.DoesNotContain(Engine.log, l => l.StartsWith("sound: play"));
+	}
+
+	[Fact]
+	public void G14_ModesAboutRulesAndShareGoBackWithTheirButton()
+	{
+		Launch();
+		Engine.Wait(Stay);
+		Press("menuButtonCallback");
+		Press("modesButtonCallback");
+		Assert.Equal("ModesScreen", Top);
+		Press("backButtonCallback");
+		Assert.Equal("MenuScreen", Top);
+		foreach (ScreenAgent.ScreenType type in new[] { ScreenAgent.ScreenType.About, ScreenAgent.ScreenType.Rules, ScreenAgent.ScreenType.Share })
+		{
+			ScreenAgent.PushScreen(type);
+			Engine.Wait(Stay);
+			Assert.Equal(type + "Screen", Top);
+			Press("backButtonCallback");
+			Assert.Equal("MenuScreen", Top);
+		}
+	}
+
+	private static float HintAlpha(string text)
+	{
+		return Engine.drawn.Where(d => d.text == text).Select(d => d.color.a).DefaultIfEmpty(-1f).First();
+	}
+
+	[Fact]
+	public void G15_HintsFadeInOverTheGameFadeOutAndComplete()
+	{
+		const string goalHint = "Tap when the head reaches the goal";
+		Play(weights: StationaryOnly, bonusWeight: 0);
+		Engine.Wait(0.3f);
+		Assert.InRange(HintAlpha(goalHint), 0.01f, 0.9f);
+		Engine.Wait(1f);
+		Assert.Equal(1f, HintAlpha(goalHint));
+		TapAt(GoalCell);
+		Engine.Wait(0.5f);
+		Assert.InRange(HintAlpha(goalHint), 0.01f, 0.9f);
+		Engine.Wait(0.7f);
+		Assert.Equal(-1f, HintAlpha(goalHint));
+		Assert.Contains("Stop the circle right on the goal", Texts);
+		bool[] armed = (bool[])Get(HintAgent.instance, "shouldDisplayHints");
+		Assert.False(armed[(int)HintAgent.HintType.GoalTarget]);
+		Assert.True(armed[(int)HintAgent.HintType.Miss1]);
+
+		Launch(weights: StationaryOnly);
+		HintAgent.StopDisplayingHints();
+		Engine.Wait(Stay);
+		Press("gameButtonCallback");
+		Engine.Wait(0.5f);
+		Assert.NotNull(Find<HintScreen>());
+		Assert.DoesNotContain(goalHint, Texts);
+	}
+
+	[Fact]
+	public void G16_AndroidKeysActAsTheScreensWireThem()
+	{
+		Launch(platform: RuntimePlatform.Android);
+		Engine.Wait(Stay);
+		Engine.Key(KeyCode.Menu);
+		Engine.Wait(Stay);
+		Assert.Equal("MenuScreen", Top);
+		Engine.Key(KeyCode.Escape);
+		Engine.Wait(Stay);
+		Assert.Equal("TitleScreen", Top);
+		Press("gameButtonCallback");
+		Engine.Key(KeyCode.Menu);
+		Engine.Wait(Stay);
+		Assert.Equal("PauseScreen", Top);
+		Engine.Key(KeyCode.Escape);
+		Engine.Wait(Stay);
+		Assert.True(GameAgent.IsPlaying());
+		Engine.Key(KeyCode.Menu);
+		Engine.Wait(Stay);
+		Engine.Key(KeyCode.Menu);
+		Engine.Wait(Stay);
+		Assert.True(GameAgent.IsPlaying());
+	}
+
+	[Fact]
+	public void G17_SoundAgentPlaysEachEffectAndTheMusicUnlessMuted()
+	{
+		Launch();
+		Engine.log.Clear();
+		foreach (SoundAgent.SoundEffects effect in System.Enum.GetValues(typeof(SoundAgent.SoundEffects)))
+			SoundAgent.PlayClip(effect);
+		SoundAgent.PlayBackgroundMusic(true);
+		SoundAgent.PauseBackgroundMusic();
+		SoundAgent.PlayBackgroundMusic(false);
+		SoundAgent.MuteSounds();
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.GoalHit);
+		SoundAgent.PlayBackgroundMusic(true);
+		Assert.Equal(new[] { "GameStart", "GameOver", "GoalHit", "GoalPostHit", "ComboHit", "RailHit", "BonusGoalHit", "MissHit", "MenuSelect", "MenuToggle", "BackgroundMusic (loop)" }.Select(n => "sound: play " + n).Concat(new[] { "sound: pause BackgroundMusic (loop)", "sound: resume BackgroundMusic (loop)" }), Engine.log);
+		Assert.True(SoundAgent.isMuted());
+		SoundAgent.UnmuteSounds();
+		SoundAgent.PlayClip(SoundAgent.SoundEffects.GoalHit);
+		Assert.Equal("sound: play GoalHit", Engine.log.Last());
+	}
+
+	[Fact]
+	public void G18_HitsReportAchievementsAndNewHighScoresGoToTheLeaderboard()
+	{
+		string prefs = TempPrefs();
+		Play(weights: StationaryOnly, bonusWeight: 0, prefs: prefs);
+		GooglePlayGameServicesAgent.SetHasConnectedGPGS(true);
+		TapAt(GoalCell);
+		Assert.Equal(1, PlayGameServices.achievementSteps["YOUR_ACHIEVEMENT_ID_A"]);
+		EndRun();
+		Assert.Equal(87, PlayGameServices.bestScores["YOUR_LEADERBOARD_ID"]);
+		ScoreAgent.AddScore(100001, 1, 0, 0);
+		Assert.Contains("YOUR_ACHIEVEMENT_ID_D", PlayGameServices.unlockedAchievements);
+
+		Launch(prefs: prefs);
+		GooglePlayGameServicesAgent agent = GooglePlayGameServicesAgent.instance;
+		Assert.True(GooglePlayGameServicesAgent.GetHasConnectedGPGS());
+		Assert.True(agent.eventListener.enabled && agent.gpgsManager.enabled);
+		Engine.Frame();
+		Assert.True(PlayGameServices.isSignedIn());
 	}
 }

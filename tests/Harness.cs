@@ -31,9 +31,9 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>Launches and starts a run from the title's game button.</summary>
-	protected static void Play(int seed = 1, int[] weights = null, int bonusWeight = Scene.BonusWeight)
+	protected static void Play(int seed = 1, int[] weights = null, int bonusWeight = Scene.BonusWeight, string prefs = null)
 	{
-		Launch(seed, weights, bonusWeight);
+		Launch(seed, weights, bonusWeight, prefs: prefs);
 		Engine.Wait(Stay);
 		Press("gameButtonCallback");
 	}
@@ -148,6 +148,13 @@ public abstract class GameTest : IDisposable
 	{
 		WaitFor(() => Math.Min((Head - GoalCell + 32) % 32, (GoalCell - Head + 32) % 32) >= 4);
 		Engine.Tap(240, 200);
+	}
+
+	protected static string TempPrefs()
+	{
+		string file = System.IO.Path.GetTempFileName();
+		System.IO.File.WriteAllText(file, string.Empty);
+		return file;
 	}
 
 	protected static int Count(string line)
