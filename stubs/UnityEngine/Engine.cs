@@ -219,8 +219,8 @@ namespace UnityEngine
 
 		internal static void Render(Camera cam)
 		{
-			rendered.Add(cam);
 			Send(cam.gameObject, "OnPreRender");
+			rendered.Add(cam);
 			RenderTexture source = new RenderTexture(cam.pixelWidth, cam.pixelHeight, 24);
 			Send(cam.gameObject, "OnRenderImage", source, cam.targetTexture);
 			Send(cam.gameObject, "OnPostRender");

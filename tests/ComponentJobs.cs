@@ -1,0 +1,277 @@
+using System;
+using System.Linq;
+using U3DXT.Core;
+using UnityEngine;
+using Xunit;
+
+/// <summary>One test for each component job and public call (C1 to C13 in JOBS.md).</summary>
+public class ComponentJobs : GameTest
+{
+	/// <summary>An empty scene with a main camera that maps one world unit to one pixel.</summary>
+	private static Camera Bare(int width = 480, int height = 800)
+	{
+		Engine.Reset(width, height);
+		return Add<Camera>("Main Camera", cam =>
+		{
+			cam.gameObject.tag = "MainCamera";
+			cam.transform.localPosition = new Vector3(0, 0, -10);
+			cam.orthographicSize = height / 2f;
+		});
+	}
+
+	/// <summary>Puts a component on a new object the way a scene does: values first, then Awake.</summary>
+	private static T Add<T>(string name, Action<T> setup = null, GameObject on = null) where T : Component
+	{
+		GameObject go = on ?? new GameObject(name);
+		go.SetActive(false);
+		T component = go.AddComponent<T>();
+		if (setup != null)
+			setup(component);
+		go.SetActive(true);
+		return component;
+	}
+
+	[Fact]
+	public void C01_GameCenterAgentKeepsItsConnectionAndEnablesItsParts()
+	{
+		string prefs = TempPrefs();
+		Launch(prefs: prefs);
+		GameCenterAgent.SetHasConnectedGameCenter(true);
+		GameCenterAgent.GameCenterConnectCancelled();
+		GameCenterAgent.SetHasAttemptedToConnect(true);
+		Assert.True(GameCenterAgent.GetGameCenterConnectedCancelled());
+		Assert.True(GameCenterAgent.GetHasAttemptedToConnect());
+		Assert.False(GameCenterAgent.instance.gcManager.enabled);
+
+		Launch(prefs: prefs);
+		Assert.True(GameCenterAgent.GetHasConnectedGameCenter());
+		Assert.False(GameCenterAgent.GetGameCenterConnectedCancelled());
+		Assert.True(GameCenterAgent.instance.eventListener.enabled && GameCenterAgent.instance.gcManager.enabled);
+		GameCenterAgent.DeactivateGameCenter();
+		Assert.False(GameCenterAgent.instance.eventListener.enabled || GameCenterAgent.instance.gcManager.enabled);
+	}
+
+	[Fact]
+	public void C02_TheShareSheetCarriesTheScreenshotOnceCaptured()
+	{
+		Launch(platform: RuntimePlatform.IPhonePlayer);
+		Assert.True(CoreXT.IsDevice);
+		Assert.NotNull(Get(SocialAgent.instance, "_twitter"));
+		Assert.NotNull(Get(SocialAgent.instance, "_facebook"));
+		SocialAgent.AttachCallBack();
+		ScreenshotAgent.TakeScreenshot();
+		SocialAgent.ShowActivitySheet();
+		Assert.Equal(new[] { "share: Try and stop me!", "share: #circlestop", "share: http://download.example/app" }, Engine.log.Where(l => l.StartsWith("share")));
+		Engine.Frame();
+		Engine.log.Clear();
+		SocialAgent.ShowActivitySheet();
+		Assert.Equal("share: image 480x800", Engine.log.Last(l => l.StartsWith("share")));
+		Assert.Contains("Share to share sheet completed: True", (string)Get(SocialAgent.instance, "_log"));
+
+		Launch();
+		Assert.Null(Get(SocialAgent.instance, "_twitter"));
+	}
+
+	[Fact]
+	public void C03_FontsFollowTheScreenResolution()
+	{
+		foreach ((float dpi, DeviceAgent.ResolutionType type, string font) in new[] { (260f, DeviceAgent.ResolutionType.HiRes, "HiResScoreFont"), (160f, DeviceAgent.ResolutionType.LoRes, "ScoreFont"), (0f, DeviceAgent.ResolutionType.Invalid, "ScoreFont") })
+		{
+			Engine.Reset(dpi: dpi);
+			Scene.Build();
+			Assert.Equal(type, DeviceAgent.GetResolutionType());
+			GameObject under = new GameObject("Text");
+			under.transform.parent = Camera.main.transform;
+			FontController text = Add<FontController>("Text", t => t.currentFontType = FontAgent.FontType.Score, under);
+			Engine.Frame();
+			Assert.Equal(font, ((GUIStyle)Get(text, "textStyle")).font.name);
+		}
+	}
+
+	[Fact]
+	public void C04_LayoutComponentsPlaceAndSizeOnStart()
+	{
+		Camera main = Bare();
+		SetSizeOnStart size = Add<SetSizeOnStart>("Size");
+		FillScreenOnStart fill = Add<FillScreenOnStart>("Fill", f => { f.verticalDenominator = 2; f.horizontalDenominator = 4; });
+		AlignVerticallyOnStart align = Add<AlignVerticallyOnStart>("Align", a => { a.numerator = 1; a.denominator = 4; });
+		LowerOnStart lower = Add<LowerOnStart>("Lower", l => { l.numerator = 3; l.denominator = 2; l.transform.localPosition = new Vector3(0, 5, 0); });
+		SetHeightOnStart height = Add<SetHeightOnStart>("Height", h => { h.numFromBottom = 2; h.transform.localScale = new Vector3(1, 10, 1); });
+		SetXOffsetOnStart offset = Add<SetXOffsetOnStart>("Offset", o => { o.xOffsetPercent = 2; o.transform.localScale = new Vector3(3, 1, 1); o.transform.localPosition = new Vector3(0, 7, 1); });
+		CenterOnStart center = Add<CenterOnStart>("Center", c => c.centeredObject = lower.transform);
+		SizePlaneOnStart plane = Add<SizePlaneOnStart>("Plane");
+		Camera textureCamera = Add<Camera>("TextureCamera", c => c.targetTexture = new RenderTexture(1, 1, 0));
+		Add<SizeRenderTextureOnStart>("TextureCamera", null, textureCamera.gameObject);
+		RandomRotationOnStart rotation = Add<RandomRotationOnStart>("Rotation");
+		TransformPositionController edge = Add<TransformPositionController>("Edge", t => { t.numerator = 1; t.denominator = 4; });
+		Assert.Equal(new Vector3(0, 200, -20), edge.transform.position);
+		Engine.Frame();
+		Assert.Equal(new Vector3(800 * (5 / 48f), 800 * (5 / 48f), 1), size.transform.localScale);
+		Assert.Equal(new Vector3(120, 400, 1), fill.transform.localScale);
+		Assert.Equal(new Vector3(-120, 0, 0), align.transform.localPosition);
+		Assert.Equal(new Vector3(0, 3.5f, 0), lower.transform.localPosition);
+		Assert.Equal(new Vector3(0, 25, 0), height.transform.localPosition);
+		Assert.Equal(new Vector3(6, 7, 1), offset.transform.localPosition);
+		Assert.Equal(new Vector3(0, 3.5f, 0), center.transform.localPosition);
+		Assert.Equal(new Vector3(48, 1, 80), plane.transform.localScale);
+		Assert.Equal((480, 800), (textureCamera.targetTexture.width, textureCamera.targetTexture.height));
+		Assert.NotEqual(1f, rotation.transform.localRotation.w);
+	}
+
+	[Fact]
+	public void C05_ColourComponentsTakeThePackAndAPressTintsAndRestores()
+	{
+		Camera main = Bare();
+		Add<ColorAgent>("ColorAgent");
+		ColorAgent.ColorPack pack = ColorAgent.GetCurrentColorPack();
+		UISprite sprite = Add<UISprite>("Sprite");
+		Add<SetColorOnStart>("Sprite", s => s.colorNum = 2, sprite.gameObject);
+		UILabel label = Add<UILabel>("Label");
+		Add<SetColorOnEnable>("Label", s => { s.colorNum = 3; s.alpha = 0.5f; }, label.gameObject);
+		Renderer plain = Add<Renderer>("Renderer");
+		Add<SetColorOnStart>("Renderer", s => s.colorNum = 4, plain.gameObject);
+		Color post = pack.goalPostColor;
+		post.a = 0.5f;
+		Assert.Equal(post, label.color);
+
+		Add<FingerGestures>("FingerGestures");
+		Renderer face = Add<Renderer>("Button", r => r.transform.localScale = new Vector3(100, 100, 1));
+		Add<SetColorOnStart>("Button", s => s.colorNum = 0, face.gameObject);
+		Add<BoxCollider>("Button", null, face.gameObject);
+		ButtonClickCallback button = Add<ButtonClickCallback>("Button", b => b.viewingCamera = main, face.gameObject);
+		bool pressed = false;
+		button.OnButtonPress += () => pressed = true;
+		Engine.Frame();
+		Assert.Equal(pack.goalColor, sprite.color);
+		Assert.Equal(pack.bonusGoalColor, plain.material.color);
+		Engine.Tap(240, 400);
+		Assert.Equal(new Color(0.5f, 0.5f, 0.5f), face.material.color);
+		Assert.False(pressed);
+		Engine.Wait(0.15f);
+		Assert.Equal(Color.white, face.material.color);
+		Assert.True(pressed);
+	}
+
+	[Fact]
+	public void C06_UIViewportFitsItsCameraBetweenTheMarkers()
+	{
+		Camera main = Bare(400, 600);
+		Transform topLeft = new GameObject("TopLeft").transform;
+		topLeft.position = new Vector3(-100, 200, 0);
+		Transform bottomRight = new GameObject("BottomRight").transform;
+		bottomRight.position = new Vector3(100, -100, 0);
+		Camera view = Add<Camera>("View");
+		Add<UIViewport>("View", v => { v.topLeft = topLeft; v.bottomRight = bottomRight; v.fullSize = 2; }, view.gameObject);
+		Engine.Frame();
+		Assert.Equal(0.25f, view.rect.x, 4);
+		Assert.Equal(1 / 3f, view.rect.y, 4);
+		Assert.Equal(0.5f, view.rect.width, 4);
+		Assert.Equal(0.5f, view.rect.height, 4);
+		Assert.Equal(1f, view.orthographicSize, 4);
+	}
+
+	[Fact]
+	public void C07_OverlapControllerRendersBothCamerasFirstAndBlitsThroughItsMaterial()
+	{
+		Camera main = Bare();
+		Camera game = Add<Camera>("GameCamera", c => c.enabled = false);
+		Camera effect = Add<Camera>("EffectCamera", c => c.enabled = false);
+		Add<OverlapController>("Main Camera", o => { o.gameCamera = game; o.effectCamera = effect; o.material = new Material("Overlap"); }, main.gameObject);
+		Engine.Frame();
+		Assert.Equal(new[] { game, effect, main }, Engine.rendered);
+		Assert.Equal("blit 480x800 through Overlap to the screen", Engine.log.Last());
+	}
+
+	[Fact]
+	public void C08_ASwipeDownThatStartsOnTheButtonPressesIt()
+	{
+		Camera main = Bare();
+		Add<FingerGestures>("FingerGestures");
+		GameObject go = new GameObject("Button");
+		go.transform.localScale = new Vector3(100, 100, 1);
+		Add<BoxCollider>("Button", null, go);
+		ButtonSwipeCallback swipe = Add<ButtonSwipeCallback>("Button", b => b.viewingCamera = main, go);
+		int presses = 0;
+		swipe.OnButtonPress += () => presses++;
+		Engine.Frame();
+		Engine.Swipe(240, 400, 240, 600);
+		Engine.Swipe(240, 700, 240, 500);
+		Assert.Equal(0, presses);
+		Engine.Swipe(240, 400, 240, 200);
+		Assert.Equal(1, presses);
+
+		ButtonCallback plain = Add<ButtonCallback>("Plain");
+		plain.DisableButton();
+		Assert.False(plain.buttonEnabled);
+		plain.EnableButton();
+		Assert.True(plain.buttonEnabled);
+	}
+
+	[Fact]
+	public void C09_TapSwipeTestShowsWhatHappenedForOneSecond()
+	{
+		Bare();
+		Add<FingerGestures>("FingerGestures");
+		GameObject tap = new GameObject("Tap");
+		GameObject swipe = new GameObject("Swipe");
+		Add<TapSwipeTestController>("Test", t => { t.tapObject = tap; t.swipeObject = swipe; });
+		Engine.Frame();
+		Assert.False(tap.activeSelf || swipe.activeSelf);
+		Engine.Tap(100, 100);
+		Assert.True(tap.activeSelf);
+		Assert.False(swipe.activeSelf);
+		Engine.Wait(1.05f);
+		Assert.False(tap.activeSelf);
+		Engine.Swipe(100, 100, 400, 100);
+		Assert.True(swipe.activeSelf);
+	}
+
+	[Fact]
+	public void C10_InputControllerRaisesOnActionButtonWhenATouchBegins()
+	{
+		Bare();
+		InputController input = Add<InputController>("Input");
+		int actions = 0;
+		input.OnActionButton += () => actions++;
+		Engine.Press(10, 10);
+		Engine.Frame();
+		Engine.Frame();
+		Engine.Release();
+		Engine.Frame();
+		Assert.Equal(1, actions);
+	}
+
+	[Fact]
+	public void C11_RailTrailDrawsFromCellZeroToCellEight()
+	{
+		Bare();
+		Add<BoardAgent>("BoardAgent");
+		LineRenderer line = Add<LineRenderer>("Trail");
+		Add<RailTrailController>("Trail", null, line.gameObject);
+		Engine.Frame();
+		Assert.Equal(41, line.positions.Length);
+		Assert.Equal(new Vector3(5, 0, 2), line.positions[0]);
+		Assert.Equal(BoardAgent.GetPositionAt(8) + Vector3.forward * 2f, line.positions[40]);
+		Assert.Equal(0.575f, line.startWidth);
+	}
+
+	[Fact]
+	public void C12_WebViewTestDrawsTheBackButtonOnEveryGuiPass()
+	{
+		Bare();
+		Add<WebViewTest>("WebView");
+		Engine.Frame();
+		Engine.Frame();
+		Assert.Equal(new[] { "Back" }, Texts);
+		Engine.Tap(60, 765);
+		Assert.Contains("load level: 0", Engine.log);
+	}
+
+	[Fact]
+	public void C13_DontDestroyOnLoadControllerMarksItsObject()
+	{
+		Bare();
+		DontDestroyOnLoadController keep = Add<DontDestroyOnLoadController>("Keep");
+		Assert.True(keep.gameObject.dontDestroyOnLoad);
+	}
+}
