@@ -3,6 +3,9 @@
 using System;
 using UnityEngine;
 
+// The kit raises these events on a device; the stand-in raises only ShareCompleted.
+#pragma warning disable CS0067
+
 namespace U3DXT.Core
 {
 	public static class CoreXT
