@@ -80,16 +80,10 @@ public static class Program
 				Engine.Key(words[1] == "back" ? KeyCode.Escape : KeyCode.Menu);
 				return true;
 			case "show":
-				Show();
+				foreach (string shown in View.Describe())
+					Console.WriteLine(shown);
 				return true;
 		}
 		return false;
-	}
-
-	/// <summary>What a player would see, for the show command.</summary>
-	private static void Show()
-	{
-		foreach (string line in View.Describe())
-			Console.WriteLine(line);
 	}
 }

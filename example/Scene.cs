@@ -46,18 +46,18 @@ public static class Scene
 		mainCamera.orthographicSize = BoardAgent.radius * 2f;
 		cameraObject.AddComponent<ScreenshotAgent>();
 
-		Agent<BoardAgent>();
-		Agent<ColorAgent>();
-		Agent<DeviceAgent>();
-		Agent<SoundAgent>(sound =>
+		Add<BoardAgent>();
+		Add<ColorAgent>();
+		Add<DeviceAgent>();
+		Add<SoundAgent>(sound =>
 		{
 			for (int i = 0; i < sound.soundEffectClips.Length; ++i)
 				sound.soundEffectClips[i] = new AudioClip(((SoundAgent.SoundEffects)i).ToString());
 			sound.backgroundMusicClip = new AudioClip("BackgroundMusic");
 		});
-		Agent<FontAgent>(fonts => SetFields<Font>(fonts, name => new Font(name)));
-		Agent<ScoreAgent>();
-		Agent<HintAgent>(hints =>
+		Add<FontAgent>(fonts => SetFields<Font>(fonts, name => new Font(name)));
+		Add<ScoreAgent>();
+		Add<HintAgent>(hints =>
 		{
 			hints.resetOnStart = true;
 			SetFields<string>(hints, name => string.Empty);
@@ -69,27 +69,27 @@ public static class Scene
 			hints.hintPrefab = ScreenPrefab(typeof(HintScreen), 12);
 			hints.hintPrefab.GetComponent<HintScreen>().fontController.isHint = true;
 		});
-		Agent<MechanicScheduleAgent>(schedule =>
+		Add<MechanicScheduleAgent>(schedule =>
 		{
 			schedule.initialGoalWeights = (int[])(goalWeights ?? GoalWeights).Clone();
 			schedule.initialNotBonusWeight = NotBonusWeight;
 			schedule.initialBonusWeight = bonusWeight;
 		});
-		Agent<AndroidButtonAgent>();
-		Agent<GameCenterAgent>(gameCenter =>
+		Add<AndroidButtonAgent>();
+		Add<GameCenterAgent>(gameCenter =>
 		{
 			gameCenter.eventListener = Disabled<GameCenterEventListener>(gameCenter.gameObject);
 			gameCenter.gcManager = Disabled<GCManager>(gameCenter.gameObject);
 		});
-		Agent<GooglePlayGameServicesAgent>(gpgs =>
+		Add<GooglePlayGameServicesAgent>(gpgs =>
 		{
 			gpgs.eventListener = Disabled<GPGSEventListener>(gpgs.gameObject);
 			gpgs.gpgsManager = Disabled<GPGSManager>(gpgs.gameObject);
 		});
-		Agent<SocialAgent>();
-		Agent<FingerGestures>();
+		Add<SocialAgent>();
+		Add<FingerGestures>();
 
-		Agent<GameAgent>(game =>
+		Add<GameAgent>(game =>
 		{
 			game.goalPrefab = SpritePrefab("Goal");
 			game.goalRadialPrefab = SpritePrefab("GoalRadial");
@@ -107,22 +107,26 @@ public static class Scene
 		});
 
 		// The hero registers itself with GameAgent in its Awake, so GameAgent comes first.
-		Agent<HeroController>(hero =>
+		Add<HeroController>(hero =>
 		{
 			hero.segmentPrefab = Engine.Prefab("Segment");
 			hero.segmentPrefab.AddComponent<UISprite>();
 		});
 
-		Agent<ScreenAgent>(screens =>
+		Add<ScreenAgent>(screens =>
 		{
 			for (int i = 0; i < screens.ScreenPrefabs.Length; ++i)
 				screens.ScreenPrefabs[i] = ScreenPrefab(typeof(GameScreen).Assembly.GetType((ScreenAgent.ScreenType)i + "Screen"), i);
 		});
 	}
 
-	private static T Agent<T>(Action<T> setup = null) where T : Component
+	/// <summary>
+	/// Puts a component on an object (a new one named after the type, unless given) the way a
+	/// scene does: the object is inactive while its values are set, then Awake runs.
+	/// </summary>
+	public static T Add<T>(Action<T> setup = null, GameObject on = null) where T : Component
 	{
-		GameObject go = new GameObject(typeof(T).Name);
+		GameObject go = on ?? new GameObject(typeof(T).Name);
 		go.SetActive(false);
 		T agent = go.AddComponent<T>();
 		if (setup != null)

@@ -35,7 +35,6 @@ public class SoundAgent : MonoBehaviour
 	/// The PlayerPrefs key for the mute setting. It is stored as an int, where 1 means muted.
 	/// </summary>
 	private string muteValueString = "MuteSounds";
-	private bool muted;
 
 	private static SoundAgent mInstance = null;
 	public static SoundAgent instance { get { return mInstance; } }
@@ -57,9 +56,9 @@ public class SoundAgent : MonoBehaviour
 		musicSource.clip = backgroundMusicClip;
 		musicSource.loop = true;
 
-		muted = PlayerPrefs.GetInt(muteValueString) == 1;
-		effectsSource.mute = muted;
-		musicSource.mute = muted;
+		// Muted sources play nothing, so the setting lives on them.
+		effectsSource.mute = PlayerPrefs.GetInt(muteValueString) == 1;
+		musicSource.mute = effectsSource.mute;
 	}
 
 	public static void PlayClip(SoundEffects effect)
@@ -70,9 +69,6 @@ public class SoundAgent : MonoBehaviour
 
 	private void internalPlayClip(SoundEffects effect)
 	{
-		if (muted)
-			return;
-
 		AudioClip clip = soundEffectClips[(int)effect];
 		if (clip)
 			effectsSource.PlayOneShot(clip);
@@ -133,14 +129,13 @@ public class SoundAgent : MonoBehaviour
 	public static bool isMuted()
 	{
 		if (instance)
-			return instance.muted;
+			return instance.effectsSource.mute;
 
 		return false;
 	}
 
 	private void SetMuted(bool newMuted)
 	{
-		muted = newMuted;
 		effectsSource.mute = newMuted;
 		musicSource.mute = newMuted;
 		PlayerPrefs.SetInt(muteValueString, newMuted ? 1 : 0);

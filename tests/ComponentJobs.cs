@@ -11,24 +11,12 @@ public class ComponentJobs : GameTest
 	private static Camera Bare(int width = 480, int height = 800)
 	{
 		Engine.Reset(width, height);
-		return Add<Camera>("Main Camera", cam =>
+		return Scene.Add<Camera>(cam =>
 		{
 			cam.gameObject.tag = "MainCamera";
 			cam.transform.localPosition = new Vector3(0, 0, -10);
 			cam.orthographicSize = height / 2f;
 		});
-	}
-
-	/// <summary>Puts a component on a new object the way a scene does: values first, then Awake.</summary>
-	private static T Add<T>(string name, Action<T> setup = null, GameObject on = null) where T : Component
-	{
-		GameObject go = on ?? new GameObject(name);
-		go.SetActive(false);
-		T component = go.AddComponent<T>();
-		if (setup != null)
-			setup(component);
-		go.SetActive(true);
-		return component;
 	}
 
 	[Fact]
@@ -82,7 +70,7 @@ public class ComponentJobs : GameTest
 			Assert.Equal(type, DeviceAgent.GetResolutionType());
 			GameObject under = new GameObject("Text");
 			under.transform.parent = Camera.main.transform;
-			FontController text = Add<FontController>("Text", t => t.currentFontType = FontAgent.FontType.Score, under);
+			FontController text = Scene.Add<FontController>(t => t.currentFontType = FontAgent.FontType.Score, under);
 			Engine.Frame();
 			Assert.Equal(font, ((GUIStyle)Get(text, "textStyle")).font.name);
 		}
@@ -92,18 +80,18 @@ public class ComponentJobs : GameTest
 	public void C04_LayoutComponentsPlaceAndSizeOnStart()
 	{
 		Camera main = Bare();
-		SetSizeOnStart size = Add<SetSizeOnStart>("Size");
-		FillScreenOnStart fill = Add<FillScreenOnStart>("Fill", f => { f.verticalDenominator = 2; f.horizontalDenominator = 4; });
-		AlignVerticallyOnStart align = Add<AlignVerticallyOnStart>("Align", a => { a.numerator = 1; a.denominator = 4; });
-		LowerOnStart lower = Add<LowerOnStart>("Lower", l => { l.numerator = 3; l.denominator = 2; l.transform.localPosition = new Vector3(0, 5, 0); });
-		SetHeightOnStart height = Add<SetHeightOnStart>("Height", h => { h.numFromBottom = 2; h.transform.localScale = new Vector3(1, 10, 1); });
-		SetXOffsetOnStart offset = Add<SetXOffsetOnStart>("Offset", o => { o.xOffsetPercent = 2; o.transform.localScale = new Vector3(3, 1, 1); o.transform.localPosition = new Vector3(0, 7, 1); });
-		CenterOnStart center = Add<CenterOnStart>("Center", c => c.centeredObject = lower.transform);
-		SizePlaneOnStart plane = Add<SizePlaneOnStart>("Plane");
-		Camera textureCamera = Add<Camera>("TextureCamera", c => c.targetTexture = new RenderTexture(1, 1, 0));
-		Add<SizeRenderTextureOnStart>("TextureCamera", null, textureCamera.gameObject);
-		RandomRotationOnStart rotation = Add<RandomRotationOnStart>("Rotation");
-		TransformPositionController edge = Add<TransformPositionController>("Edge", t => { t.numerator = 1; t.denominator = 4; });
+		SetSizeOnStart size = Scene.Add<SetSizeOnStart>();
+		FillScreenOnStart fill = Scene.Add<FillScreenOnStart>(f => { f.verticalDenominator = 2; f.horizontalDenominator = 4; });
+		AlignVerticallyOnStart align = Scene.Add<AlignVerticallyOnStart>(a => { a.numerator = 1; a.denominator = 4; });
+		LowerOnStart lower = Scene.Add<LowerOnStart>(l => { l.numerator = 3; l.denominator = 2; l.transform.localPosition = new Vector3(0, 5, 0); });
+		SetHeightOnStart height = Scene.Add<SetHeightOnStart>(h => { h.numFromBottom = 2; h.transform.localScale = new Vector3(1, 10, 1); });
+		SetXOffsetOnStart offset = Scene.Add<SetXOffsetOnStart>(o => { o.xOffsetPercent = 2; o.transform.localScale = new Vector3(3, 1, 1); o.transform.localPosition = new Vector3(0, 7, 1); });
+		CenterOnStart center = Scene.Add<CenterOnStart>(c => c.centeredObject = lower.transform);
+		SizePlaneOnStart plane = Scene.Add<SizePlaneOnStart>();
+		Camera textureCamera = Scene.Add<Camera>(c => c.targetTexture = new RenderTexture(1, 1, 0));
+		Scene.Add<SizeRenderTextureOnStart>(null, textureCamera.gameObject);
+		RandomRotationOnStart rotation = Scene.Add<RandomRotationOnStart>();
+		TransformPositionController edge = Scene.Add<TransformPositionController>(t => { t.numerator = 1; t.denominator = 4; });
 		Assert.Equal(new Vector3(0, 200, -20), edge.transform.position);
 		Engine.Frame();
 		Assert.Equal(new Vector3(800 * (5 / 48f), 800 * (5 / 48f), 1), size.transform.localScale);
@@ -122,23 +110,23 @@ public class ComponentJobs : GameTest
 	public void C05_ColourComponentsTakeThePackAndAPressTintsAndRestores()
 	{
 		Camera main = Bare();
-		Add<ColorAgent>("ColorAgent");
+		Scene.Add<ColorAgent>();
 		ColorAgent.ColorPack pack = ColorAgent.GetCurrentColorPack();
-		UISprite sprite = Add<UISprite>("Sprite");
-		Add<SetColorOnStart>("Sprite", s => s.colorNum = 2, sprite.gameObject);
-		UILabel label = Add<UILabel>("Label");
-		Add<SetColorOnEnable>("Label", s => { s.colorNum = 3; s.alpha = 0.5f; }, label.gameObject);
-		Renderer plain = Add<Renderer>("Renderer");
-		Add<SetColorOnStart>("Renderer", s => s.colorNum = 4, plain.gameObject);
+		UISprite sprite = Scene.Add<UISprite>();
+		Scene.Add<SetColorOnStart>(s => s.colorNum = 2, sprite.gameObject);
+		UILabel label = Scene.Add<UILabel>();
+		Scene.Add<SetColorOnEnable>(s => { s.colorNum = 3; s.alpha = 0.5f; }, label.gameObject);
+		Renderer plain = Scene.Add<Renderer>();
+		Scene.Add<SetColorOnStart>(s => s.colorNum = 4, plain.gameObject);
 		Color post = pack.goalPostColor;
 		post.a = 0.5f;
 		Assert.Equal(post, label.color);
 
-		Add<FingerGestures>("FingerGestures");
-		Renderer face = Add<Renderer>("Button", r => r.transform.localScale = new Vector3(100, 100, 1));
-		Add<SetColorOnStart>("Button", s => s.colorNum = 0, face.gameObject);
-		Add<BoxCollider>("Button", null, face.gameObject);
-		ButtonClickCallback button = Add<ButtonClickCallback>("Button", b => b.viewingCamera = main, face.gameObject);
+		Scene.Add<FingerGestures>();
+		Renderer face = Scene.Add<Renderer>(r => r.transform.localScale = new Vector3(100, 100, 1));
+		Scene.Add<SetColorOnStart>(s => s.colorNum = 0, face.gameObject);
+		Scene.Add<BoxCollider>(null, face.gameObject);
+		ButtonClickCallback button = Scene.Add<ButtonClickCallback>(b => b.viewingCamera = main, face.gameObject);
 		bool pressed = false;
 		button.OnButtonPress += () => pressed = true;
 		Engine.Frame();
@@ -160,8 +148,8 @@ public class ComponentJobs : GameTest
 		topLeft.position = new Vector3(-100, 200, 0);
 		Transform bottomRight = new GameObject("BottomRight").transform;
 		bottomRight.position = new Vector3(100, -100, 0);
-		Camera view = Add<Camera>("View");
-		Add<UIViewport>("View", v => { v.topLeft = topLeft; v.bottomRight = bottomRight; v.fullSize = 2; }, view.gameObject);
+		Camera view = Scene.Add<Camera>();
+		Scene.Add<UIViewport>(v => { v.topLeft = topLeft; v.bottomRight = bottomRight; v.fullSize = 2; }, view.gameObject);
 		Engine.Frame();
 		Assert.Equal(0.25f, view.rect.x, 4);
 		Assert.Equal(1 / 3f, view.rect.y, 4);
@@ -174,9 +162,9 @@ public class ComponentJobs : GameTest
 	public void C07_OverlapControllerRendersBothCamerasFirstAndBlitsThroughItsMaterial()
 	{
 		Camera main = Bare();
-		Camera game = Add<Camera>("GameCamera", c => c.enabled = false);
-		Camera effect = Add<Camera>("EffectCamera", c => c.enabled = false);
-		Add<OverlapController>("Main Camera", o => { o.gameCamera = game; o.effectCamera = effect; o.material = new Material("Overlap"); }, main.gameObject);
+		Camera game = Scene.Add<Camera>(c => c.enabled = false);
+		Camera effect = Scene.Add<Camera>(c => c.enabled = false);
+		Scene.Add<OverlapController>(o => { o.gameCamera = game; o.effectCamera = effect; o.material = new Material("Overlap"); }, main.gameObject);
 		Engine.Frame();
 		Assert.Equal(new[] { game, effect, main }, Engine.rendered);
 		Assert.Equal("blit 480x800 through Overlap to the screen", Engine.log.Last());
@@ -186,11 +174,11 @@ public class ComponentJobs : GameTest
 	public void C08_ASwipeDownThatStartsOnTheButtonPressesIt()
 	{
 		Camera main = Bare();
-		Add<FingerGestures>("FingerGestures");
+		Scene.Add<FingerGestures>();
 		GameObject go = new GameObject("Button");
 		go.transform.localScale = new Vector3(100, 100, 1);
-		Add<BoxCollider>("Button", null, go);
-		ButtonSwipeCallback swipe = Add<ButtonSwipeCallback>("Button", b => b.viewingCamera = main, go);
+		Scene.Add<BoxCollider>(null, go);
+		ButtonSwipeCallback swipe = Scene.Add<ButtonSwipeCallback>(b => b.viewingCamera = main, go);
 		int presses = 0;
 		swipe.OnButtonPress += () => presses++;
 		Engine.Frame();
@@ -200,7 +188,7 @@ public class ComponentJobs : GameTest
 		Engine.Swipe(240, 400, 240, 200);
 		Assert.Equal(1, presses);
 
-		ButtonCallback plain = Add<ButtonCallback>("Plain");
+		ButtonCallback plain = Scene.Add<ButtonCallback>();
 		plain.DisableButton();
 		Assert.False(plain.buttonEnabled);
 		plain.EnableButton();
@@ -211,10 +199,10 @@ public class ComponentJobs : GameTest
 	public void C09_TapSwipeTestShowsWhatHappenedForOneSecond()
 	{
 		Bare();
-		Add<FingerGestures>("FingerGestures");
+		Scene.Add<FingerGestures>();
 		GameObject tap = new GameObject("Tap");
 		GameObject swipe = new GameObject("Swipe");
-		Add<TapSwipeTestController>("Test", t => { t.tapObject = tap; t.swipeObject = swipe; });
+		Scene.Add<TapSwipeTestController>(t => { t.tapObject = tap; t.swipeObject = swipe; });
 		Engine.Frame();
 		Assert.False(tap.activeSelf || swipe.activeSelf);
 		Engine.Tap(100, 100);
@@ -230,7 +218,7 @@ public class ComponentJobs : GameTest
 	public void C10_InputControllerRaisesOnActionButtonWhenATouchBegins()
 	{
 		Bare();
-		InputController input = Add<InputController>("Input");
+		InputController input = Scene.Add<InputController>();
 		int actions = 0;
 		input.OnActionButton += () => actions++;
 		Engine.Press(10, 10);
@@ -245,9 +233,9 @@ public class ComponentJobs : GameTest
 	public void C11_RailTrailDrawsFromCellZeroToCellEight()
 	{
 		Bare();
-		Add<BoardAgent>("BoardAgent");
-		LineRenderer line = Add<LineRenderer>("Trail");
-		Add<RailTrailController>("Trail", null, line.gameObject);
+		Scene.Add<BoardAgent>();
+		LineRenderer line = Scene.Add<LineRenderer>();
+		Scene.Add<RailTrailController>(null, line.gameObject);
 		Engine.Frame();
 		Assert.Equal(41, line.positions.Length);
 		Assert.Equal(new Vector3(5, 0, 2), line.positions[0]);
@@ -259,7 +247,7 @@ public class ComponentJobs : GameTest
 	public void C12_WebViewTestDrawsTheBackButtonOnEveryGuiPass()
 	{
 		Bare();
-		Add<WebViewTest>("WebView");
+		Scene.Add<WebViewTest>();
 		Engine.Frame();
 		Engine.Frame();
 		Assert.Equal(new[] { "Back" }, Texts);
@@ -271,7 +259,7 @@ public class ComponentJobs : GameTest
 	public void C13_DontDestroyOnLoadControllerMarksItsObject()
 	{
 		Bare();
-		DontDestroyOnLoadController keep = Add<DontDestroyOnLoadController>("Keep");
+		DontDestroyOnLoadController keep = Scene.Add<DontDestroyOnLoadController>();
 		Assert.True(keep.gameObject.dontDestroyOnLoad);
 	}
 }

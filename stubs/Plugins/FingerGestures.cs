@@ -30,8 +30,8 @@ public class FingerGestures : MonoBehaviour
 	public float swipeMinDistance = 50f;
 	public float swipeMaxDuration = 0.5f;
 
-	private readonly Dictionary<int, Vector2> startPositions = new Dictionary<int, Vector2>();
-	private readonly Dictionary<int, float> startTimes = new Dictionary<int, float>();
+	/// <summary>Where and when each finger that is down went down.</summary>
+	private readonly Dictionary<int, (Vector2 position, float time)> starts = new Dictionary<int, (Vector2 position, float time)>();
 
 	internal static void ClearHandlers()
 	{
@@ -48,17 +48,14 @@ public class FingerGestures : MonoBehaviour
 			int id = touch.fingerId;
 			if (touch.phase == TouchPhase.Began)
 			{
-				startPositions[id] = touch.position;
-				startTimes[id] = Time.time;
+				starts[id] = (touch.position, Time.time);
 				if (OnFingerDown != null)
 					OnFingerDown(id, touch.position);
 			}
-			else if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && startPositions.ContainsKey(id))
+			else if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && starts.Remove(id, out (Vector2 position, float time) down))
 			{
-				Vector2 start = startPositions[id];
-				float held = Time.time - startTimes[id];
-				startPositions.Remove(id);
-				startTimes.Remove(id);
+				Vector2 start = down.position;
+				float held = Time.time - down.time;
 				if (OnFingerUp != null)
 					OnFingerUp(id, touch.position, held);
 				Vector2 move = touch.position - start;

@@ -487,7 +487,7 @@ namespace UnityEngine
 
 		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
-			if (!owner.gameObject.activeInHierarchy || routine == null)
+			if (!owner.gameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;

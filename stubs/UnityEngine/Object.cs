@@ -273,8 +273,6 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			if (!gameObject.activeInHierarchy)
-				return Engine.StartRoutine(this, null, methodName);
 			object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
 			return Engine.StartRoutine(this, (IEnumerator)method.Invoke(this, args), methodName);
 		}
