@@ -210,6 +210,7 @@ public static class Scene
 				part.transform.localPosition = new Vector3(width * 0.25f, height * (0.3f - 0.1f * textRow++), 10);
 				FontController text = part.AddComponent<FontController>();
 				text.displayString = field.Name.Replace("Controller", string.Empty);
+				text.colorNum = 5;
 				value = text;
 			}
 			else

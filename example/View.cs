@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Reads the scene as a player sees it: open screens (top first), texts drawn in the last frame,
-/// tappable buttons, the background colour and the sprites on the board.
+/// Reads the scene as a player sees it: open screens (top first), texts drawn in the last frame
+/// and their colours, tappable buttons, the background colour and the sprites on the board.
 /// </summary>
 public static class View
 {
@@ -19,7 +19,7 @@ public static class View
 				lines.Add("screen " + screen.GetType().Name + (go.activeSelf ? string.Empty : " (covered)"));
 		}
 		foreach (DrawnText text in Engine.drawn)
-			lines.Add("text \"" + text.text.Replace("\n", "~") + "\" at " + Point(text.rect.x, Screen.height - text.rect.y));
+			lines.Add("text \"" + text.text.Replace("\n", "~") + "\" at " + Point(text.rect.x, Screen.height - text.rect.y) + " in " + text.color);
 		foreach (GameObject go in Engine.Objects)
 		{
 			ButtonClickCallback button = go.GetComponent<ButtonClickCallback>();

@@ -437,8 +437,8 @@ public class HintAgent : MonoBehaviour
 	
 	void QueueHint(HintType type)
 	{
-		// A new hint first asks the shown one to fade out; the dequeue may be refused in its first
-		// half second or twice in one frame.
+		// A new hint first asks the shown one to fade out; the dequeue is refused in its first
+		// half second, twice in one frame, or while a hint is already fading out.
 		if (hintQueue.Count > 0) 
 		{
 			DequeueHint();
@@ -468,7 +468,7 @@ public class HintAgent : MonoBehaviour
 	void DequeueHint()
 	{
 		// Only dequeue once per frame, even if we get called twice in the same frame
-		if (hintQueue.Count > 0 && Time.time - fadeInBeginTime > 0.5 && !didDequeueThisFrame) 
+		if (hintQueue.Count > 0 && Time.time - fadeInBeginTime > 0.5 && !didDequeueThisFrame && !isFadingOut) 
 		{
 			StartCoroutine ("DoDidDequeueThisFrame");
 			StartCoroutine("DoDeactivateHint");

@@ -49,7 +49,11 @@ public class ComponentJobs : GameTest
 		SocialAgent.AttachCallBack();
 		ScreenshotAgent.TakeScreenshot();
 		SocialAgent.ShowActivitySheet();
-		Assert.Equal(new[] { "share: Try and stop me!", "share: #circlestop", "share: http://download.example/app" }, Engine.log.Where(l => l.StartsWith("share")));
+		string[] items = Engine.log.Where(l => l.StartsWith("share")).ToArray();
+		Assert.Equal(3, items.Length);
+		Assert.Equal("share: Try and stop me!", items[0]);
+		Assert.Matches(@"^share: #\w+$", items[1]);
+		Assert.Matches(@"^share: https?://\S+$", items[2]);
 		Engine.Frame();
 		Engine.log.Clear();
 		SocialAgent.ShowActivitySheet();

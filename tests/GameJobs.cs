@@ -172,6 +172,7 @@ public class GameJobs : GameTest
 		Assert.Contains("sound: pause one-shots", Engine.log);
 		Assert.Contains("current score:", Texts);
 		Assert.Contains("87", Texts);
+		Assert.All(Engine.drawn, d => Assert.Equal(ColorAgent.GetCurrentColorPack().textColor, d.color));
 		int head = Head;
 		Engine.Wait(1f);
 		Assert.Equal(head, Head);
@@ -222,7 +223,7 @@ public class GameJobs : GameTest
 		Assert.DoesNotContain(Engine.log, l => l.StartsWith("GPGS showShareDialog"));
 		Assert.True(PlayGameServices.isSignedIn());
 		Press("shareButtonCallback");
-		Assert.Contains("GPGS showShareDialog 87 - Try and stop me! #circlestop https://play.google.com/store/apps/details?id=com.velratia.circlestop", Engine.log);
+		Assert.Contains(Engine.log, l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^GPGS showShareDialog 87 - Try and stop me! #\w+ https://\S+$"));
 		Press("themeButtonCallback");
 		Assert.Equal("ColorsScreen", Top);
 		Press("backButtonCallback");

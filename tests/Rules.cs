@@ -151,6 +151,38 @@ public class Rules : GameTest
 	}
 
 	[Fact]
+	public void HintsRaisedLessThanASecondApartAreDrawnOneAtATimeEachOnceInQueueOrder()
+	{
+		Launch();
+		HintAgent.ClearAllHints();
+		string[] hintTexts = { "Combo: hit again quickly", "Combo x2", "Missed: wait for the goal" };
+		List<string> shown = new List<string>();
+		void Run(float seconds)
+		{
+			for (float t = 0; t < seconds; t += 1f / 60f)
+			{
+				Engine.Frame();
+				List<string> drawn = Texts.Where(hintTexts.Contains).ToList();
+				Assert.True(drawn.Count <= 1, string.Join(" + ", drawn));
+				if (drawn.Count == 1 && (shown.Count == 0 || shown.Last() != drawn[0]))
+					shown.Add(drawn[0]);
+			}
+		}
+		HintAgent.UpdateHint(HintAgent.HintType.Combo1);
+		Run(0.6f);
+		HintAgent.UpdateHint(HintAgent.HintType.Combo2);
+		HintAgent.UpdateHint(HintAgent.HintType.Combo2);
+		Run(0.3f);
+		HintAgent.UpdateHint(HintAgent.HintType.Miss1);
+		Run(2f);
+		HintAgent.ClearHint();
+		Run(2f);
+		HintAgent.ClearHint();
+		Run(2f);
+		Assert.Equal(hintTexts, shown);
+	}
+
+	[Fact]
 	public void ScreenStackPushesPopsChangesAndUnwindsToTheBottom()
 	{
 		Launch();
