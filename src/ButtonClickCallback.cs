@@ -62,8 +62,9 @@ private bool isButtonEnabled = true;
 		Collider thisCollider = GetComponent<Collider>();
 		RaycastHit hit;
 		
-		// The ray must hit this collider first. Any collider in front blocks the press.
-		if (Physics.Raycast(viewingCamera.ScreenPointToRay(position), out hit, float.PositiveInfinity) && 
+		// The ray must hit this collider first. Any collider in front blocks the press, and a
+		// disabled button ignores it.
+		if (isButtonEnabled && Physics.Raycast(viewingCamera.ScreenPointToRay(position), out hit, float.PositiveInfinity) && 
 		    thisCollider && hit.collider == thisCollider)
 		{
 			if (onlyWhilePlaying)

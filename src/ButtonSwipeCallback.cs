@@ -41,9 +41,9 @@ public class ButtonSwipeCallback : MonoBehaviour
 		
 		Collider thisButtonCollider = GetComponent<Collider>();
 		RaycastHit hit;
-		// Fires only when the swipe starts on this object's collider and points down;
-		// isButtonEnabled is not checked here.
-		if(thisButtonCollider != null && thisButtonCollider.Raycast(viewingCamera.ScreenPointToRay(startPos), out hit, Mathf.Infinity) 
+		// Fires only when the button is enabled and the swipe starts on this object's collider and
+		// points down.
+		if(isButtonEnabled && thisButtonCollider != null && thisButtonCollider.Raycast(viewingCamera.ScreenPointToRay(startPos), out hit, Mathf.Infinity) 
 					  && direction == FingerGestures.SwipeDirection.Down && OnButtonPress != null)
 		{
 			OnButtonPress();

@@ -20,8 +20,12 @@ public class ColorsScreen : BasicScreen
 	
 	void OnEnable()
 	{
-		// The asterisk is appended on every enable and never removed in OnDisable, so reopening
-		// this screen adds another one each time.
+		// The mark from an earlier opening is removed first, so only the current pack has one.
+		foreach (FontController controller in new FontController[] { daytimeController, nighttimeController, spacetimeController, ragtimeController, partytimeController })
+		{
+			if (controller)
+				controller.displayString = controller.displayString.TrimEnd('*');
+		}
 		switch(ColorAgent.GetCurrentColorPack().type)
 		{
 		case ColorAgent.ColorPackType.Daytime:

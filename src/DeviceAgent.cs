@@ -35,13 +35,13 @@ public class DeviceAgent : MonoBehaviour {
 
         mInstance = this;
 
-        // Unity reports 0 when the screen density is unknown. Exactly 260 counts as HiRes, and any
-        // other value counts as LoRes.
+        // Unity reports 0 when the screen density is unknown. 260 or more counts as HiRes, and
+        // any lower value counts as LoRes.
         float dpi = Screen.dpi;
         if (dpi == 0)
             currentResolutionType = ResolutionType.Invalid;
         else
-            if (dpi == 260)
+            if (dpi >= 260)
                 currentResolutionType = ResolutionType.HiRes;
             else
                 currentResolutionType = ResolutionType.LoRes;

@@ -172,6 +172,7 @@ public class FontController : MonoBehaviour
 		// Stops a running fade-in so two coroutines never write the color at once. Coroutines are
 		// started by name so they can be stopped by name.
 		StopCoroutine("DoFadeIn");
+		isFadingIn = false;
 
 		// StartCoroutine needs the object to be active.
 		if (gameObject.activeInHierarchy)

@@ -1719,15 +1719,13 @@ public class GameAgent : MonoBehaviour
 		int endPosition = (currentIndex + Mathf.RoundToInt(numCells * 0.25f)) % numCells;
 		
 		// Random.Range needs its arguments ordered low to high. When the window crosses the seam,
-		// the two ends are swapped to keep that order.
+		// its end is moved one ring on, and the pick is wrapped back onto the ring.
 		if(endPosition < beginPosition)
 		{
-			int temp = endPosition;
-			endPosition = beginPosition;
-			beginPosition = temp;
+			endPosition += numCells;
 		}
 
-		currentGoalIndex = Random.Range(beginPosition, endPosition);
+		currentGoalIndex = Random.Range(beginPosition, endPosition) % numCells;
 
 		// Update Positional Stuff.
 		if(goal != null)

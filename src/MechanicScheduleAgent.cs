@@ -77,11 +77,13 @@ public class MechanicScheduleAgent : MonoBehaviour
 		int sumOfWeights = 0;
 		for (int i = 0; i < currentGoalWeights.Length; ++i)
 		{
-			sumOfWeights += currentGoalWeights[i];
+			// Negative weights count as zero here, as in the walk below.
+			if (currentGoalWeights[i] > 0)
+				sumOfWeights += currentGoalWeights[i];
 		}
 		
 		// Random.Range with ints excludes the upper bound, so index falls in 0 to sum-1. With a
-		// sum of 0 it returns 0 and type 0 is chosen.
+		// sum of 0 it returns 0.
 		int index = Random.Range(0, sumOfWeights);
 		
 		int tempInt = 0;
@@ -127,9 +129,9 @@ public class MechanicScheduleAgent : MonoBehaviour
 		
 		int index = Random.Range(0, sumOfWeights);
 		
-		// This is a strict greater-than, so bonus covers only (currentNotBonusWeight, sum). With
-		// not-bonus 10 and bonus 10, the chance is 9/20.
-		bool shouldCreateBonus = index > currentNotBonusWeight;
+		// Bonus covers [currentNotBonusWeight, sum). With not-bonus 10 and bonus 10, the chance
+		// is 10/20.
+		bool shouldCreateBonus = index >= currentNotBonusWeight;
 		
 		return shouldCreateBonus;
 	}
@@ -218,8 +220,8 @@ public class MechanicScheduleAgent : MonoBehaviour
 				currentGoalWeights[3] += 15;
 				
 				currentNotBonusWeight += 0;
-				// A bonus hit sets the bonus weight to zero, so with a not-bonus weight of 0 or
-				// more the next bonus check is false.
+				// A bonus hit sets the bonus weight to zero, so with a positive not-bonus weight
+				// the next bonus check is false.
 				currentBonusWeight = 0;
 				
 				break;

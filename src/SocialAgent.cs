@@ -85,8 +85,8 @@ public class SocialAgent : MonoBehaviour
 		// subscribe to share events
 		if (CoreXT.IsDevice)
 		{
-			// Events are only hooked on a device. OnDestroy unhooks under the same test, so the
-			// two stay matched.
+			// Events are only hooked on a device. OnDestroy unhooks them once the services exist,
+			// so the two stay matched.
 			SocialXT.ShareCompleted += OnShareCompleted;
 			SocialXT.MailCompleted += OnMailCompleted;
 			SocialXT.SMSCompleted += OnSMSCompleted;
@@ -105,7 +105,9 @@ public class SocialAgent : MonoBehaviour
 	/// </summary>
 	void OnDestroy()
 	{
-		if (CoreXT.IsDevice)
+		// The services exist only once Start has run on a device; a second agent that destroyed
+		// itself in Awake hooked nothing.
+		if (CoreXT.IsDevice && _twitter != null)
 		{
 			SocialXT.ShareCompleted -= OnShareCompleted;
 			SocialXT.MailCompleted -= OnMailCompleted;

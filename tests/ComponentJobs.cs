@@ -67,7 +67,7 @@ public class ComponentJobs : GameTest
 	[Fact]
 	public void C03_FontsFollowTheScreenResolution()
 	{
-		foreach ((float dpi, DeviceAgent.ResolutionType type, string font) in new[] { (260f, DeviceAgent.ResolutionType.HiRes, "HiResScoreFont"), (160f, DeviceAgent.ResolutionType.LoRes, "ScoreFont"), (0f, DeviceAgent.ResolutionType.Invalid, "ScoreFont") })
+		foreach ((float dpi, DeviceAgent.ResolutionType type, string font) in new[] { (260f, DeviceAgent.ResolutionType.HiRes, "HiResScoreFont"), (326f, DeviceAgent.ResolutionType.HiRes, "HiResScoreFont"), (160f, DeviceAgent.ResolutionType.LoRes, "ScoreFont"), (0f, DeviceAgent.ResolutionType.Invalid, "ScoreFont") })
 		{
 			Engine.Reset(dpi: dpi);
 			Scene.Build();
@@ -142,6 +142,11 @@ public class ComponentJobs : GameTest
 		Engine.Wait(0.15f);
 		Assert.Equal(Color.white, face.material.color);
 		Assert.True(pressed);
+		pressed = false;
+		button.DisableButton();
+		Engine.Tap(240, 400);
+		Engine.Wait(0.15f);
+		Assert.False(pressed);
 	}
 
 	[Fact]
@@ -189,6 +194,9 @@ public class ComponentJobs : GameTest
 		Engine.Swipe(240, 400, 240, 600);
 		Engine.Swipe(240, 700, 240, 500);
 		Assert.Equal(0, presses);
+		Engine.Swipe(240, 400, 240, 200);
+		Assert.Equal(1, presses);
+		swipe.DisableButton();
 		Engine.Swipe(240, 400, 240, 200);
 		Assert.Equal(1, presses);
 

@@ -46,6 +46,7 @@ public class GameJobs : GameTest
 	{
 		Play(weights: StationaryOnly);
 		FontController hud = Find<GameScreen>().scoreController;
+		Assert.InRange((GoalCell - Head + 40) % 32, 0, 15);
 		TapAt(GoalCell);
 		Assert.Equal("87", hud.displayString);
 		Assert.Equal(1, Count("sound: play GoalHit"));

@@ -80,7 +80,7 @@ public class Rules : GameTest
 	}
 
 	[Fact]
-	public void ScheduleWeightsShiftWithEachActionAndTheBonusChanceIsStrict()
+	public void ScheduleWeightsShiftWithEachActionNegativeOnesCountAsZeroAndBonusTakesItsShare()
 	{
 		Launch();
 		MechanicScheduleAgent schedule = MechanicScheduleAgent.instance;
@@ -104,17 +104,20 @@ public class Rules : GameTest
 		Assert.Equal(0, (int)Get(schedule, "currentBonusWeight"));
 
 		schedule.initialGoalWeights = new[] { 0, 0, 5, 0 };
-		schedule.initialNotBonusWeight = 0;
-		schedule.initialBonusWeight = 1;
+		schedule.initialNotBonusWeight = 5;
+		schedule.initialBonusWeight = 0;
 		MechanicScheduleAgent.ResetGoalWeights();
 		for (int i = 0; i < 20; ++i)
 		{
 			Assert.Equal(GameAgent.GoalType.Rail, MechanicScheduleAgent.GetNextGoalType());
 			Assert.False(MechanicScheduleAgent.ShouldCreateBonusGoal());
 		}
-		schedule.initialBonusWeight = 2;
+		schedule.initialBonusWeight = 1;
+		schedule.initialGoalWeights = new[] { 30, 0, 0, 30 };
 		MechanicScheduleAgent.ResetGoalWeights();
-		Assert.Contains(true, Enumerable.Range(0, 20).Select(i => MechanicScheduleAgent.ShouldCreateBonusGoal()));
+		Assert.Contains(true, Enumerable.Range(0, 50).Select(i => MechanicScheduleAgent.ShouldCreateBonusGoal()));
+		MechanicScheduleAgent.UpdateGoalWeights(GameAgent.ActionType.RailHit, GameAgent.GoalType.Stationary);
+		Assert.Contains(GameAgent.GoalType.MultiTarget, Enumerable.Range(0, 20).Select(i => MechanicScheduleAgent.GetNextGoalType()));
 	}
 
 	[Fact]
