@@ -10,27 +10,19 @@ public class AboutScreen : BasicScreen
 	/// </summary>
 	private void OnEnable()
 	{
-		ButtonClickCallback clickCallback;
-
-		clickCallback = backButtonCallback;
-
-		if (clickCallback != null)
+		if (backButtonCallback != null)
 		{
-			clickCallback.OnButtonPress += OnBackButtonPress;
-			clickCallback.EnableButton();
+			backButtonCallback.OnButtonPress += OnBackButtonPress;
+			backButtonCallback.EnableButton();
 		}
 	}
 	
 	private void OnDisable()
 	{
-		ButtonClickCallback clickCallback;
-		
-		clickCallback = backButtonCallback;
-
-		if (clickCallback != null)
+		if (backButtonCallback != null)
 		{
-			clickCallback.DisableButton();
-			clickCallback.OnButtonPress -= OnBackButtonPress;
+			backButtonCallback.DisableButton();
+			backButtonCallback.OnButtonPress -= OnBackButtonPress;
 		}
 	}
 	

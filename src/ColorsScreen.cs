@@ -52,41 +52,35 @@ public class ColorsScreen : BasicScreen
 		
 		// Each handler added here is removed in OnDisable; the two lists must stay paired or
 		// presses fire twice after re-enabling.
-		ButtonClickCallback callback = backButtonCallback;
-		if (callback != null)
+		if (backButtonCallback != null)
 		{
-			callback.OnButtonPress += OnBackButtonPress;
-			callback.EnableButton();
+			backButtonCallback.OnButtonPress += OnBackButtonPress;
+			backButtonCallback.EnableButton();
 		}
-		callback = daytimeButtonCallback;
-		if (callback != null)
+		if (daytimeButtonCallback != null)
 		{
-			callback.OnButtonPress += OnDaytimeButtonPress;
-			callback.EnableButton();
+			daytimeButtonCallback.OnButtonPress += OnDaytimeButtonPress;
+			daytimeButtonCallback.EnableButton();
 		}
-		callback = nighttimeButtonCallback;
-		if (callback != null)
+		if (nighttimeButtonCallback != null)
 		{
-			callback.OnButtonPress += OnNighttimeButtonPress;
-			callback.EnableButton();
+			nighttimeButtonCallback.OnButtonPress += OnNighttimeButtonPress;
+			nighttimeButtonCallback.EnableButton();
 		}
-		callback = spacetimeButtonCallback;
-		if (callback != null)
+		if (spacetimeButtonCallback != null)
 		{
-			callback.OnButtonPress += OnSpacetimeButtonPress;
-			callback.EnableButton();
+			spacetimeButtonCallback.OnButtonPress += OnSpacetimeButtonPress;
+			spacetimeButtonCallback.EnableButton();
 		}
-		callback = ragtimeButtonCallback;
-		if (callback != null)
+		if (ragtimeButtonCallback != null)
 		{
-			callback.OnButtonPress += OnRagtimeButtonPress;
-			callback.EnableButton();
+			ragtimeButtonCallback.OnButtonPress += OnRagtimeButtonPress;
+			ragtimeButtonCallback.EnableButton();
 		}
-		callback = partytimeButtonCallback;
-		if (callback != null)
+		if (partytimeButtonCallback != null)
 		{
-			callback.OnButtonPress += OnPartytimeButtonPress;
-			callback.EnableButton();
+			partytimeButtonCallback.OnButtonPress += OnPartytimeButtonPress;
+			partytimeButtonCallback.EnableButton();
 		}
 		
 		// The hardware back button goes to the same handler as the on-screen back button.
@@ -98,41 +92,35 @@ public class ColorsScreen : BasicScreen
 	{
 		// Buttons are disabled before their handler is removed so no press lands between the two
 		// steps.
-		ButtonClickCallback callback = backButtonCallback;
-		if (callback != null)
+		if (backButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnBackButtonPress;
+			backButtonCallback.DisableButton();
+			backButtonCallback.OnButtonPress -= OnBackButtonPress;
 		}
-		callback = daytimeButtonCallback;
-		if (callback != null)
+		if (daytimeButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnDaytimeButtonPress;
+			daytimeButtonCallback.DisableButton();
+			daytimeButtonCallback.OnButtonPress -= OnDaytimeButtonPress;
 		}
-		callback = nighttimeButtonCallback;
-		if (callback != null)
+		if (nighttimeButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnNighttimeButtonPress;
+			nighttimeButtonCallback.DisableButton();
+			nighttimeButtonCallback.OnButtonPress -= OnNighttimeButtonPress;
 		}
-		callback = spacetimeButtonCallback;
-		if (callback != null)
+		if (spacetimeButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnSpacetimeButtonPress;
+			spacetimeButtonCallback.DisableButton();
+			spacetimeButtonCallback.OnButtonPress -= OnSpacetimeButtonPress;
 		}
-		callback = ragtimeButtonCallback;
-		if (callback != null)
+		if (ragtimeButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnRagtimeButtonPress;
+			ragtimeButtonCallback.DisableButton();
+			ragtimeButtonCallback.OnButtonPress -= OnRagtimeButtonPress;
 		}
-		callback = partytimeButtonCallback;
-		if (callback != null)
+		if (partytimeButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnPartytimeButtonPress;
+			partytimeButtonCallback.DisableButton();
+			partytimeButtonCallback.OnButtonPress -= OnPartytimeButtonPress;
 		}
 		
 		if (AndroidButtonAgent.instance)

@@ -47,35 +47,30 @@ public class GameOverScreen : BasicScreen
 		if(scoreDescriptionController)
 			scoreDescriptionController.displayString = ScoreAgent.GetIsNewHighScore() ? "high score:" : "final score:";
 			
-		ButtonClickCallback callback = newGameButtonClickCallback;
-		if (callback != null)
+		if (newGameButtonClickCallback != null)
 		{
-			callback.OnButtonPress += OnNewGameButtonPress;
-			callback.EnableButton();
+			newGameButtonClickCallback.OnButtonPress += OnNewGameButtonPress;
+			newGameButtonClickCallback.EnableButton();
 		}
-		callback = shareButtonCallback;
-		if (callback != null)
+		if (shareButtonCallback != null)
 		{
-			callback.OnButtonPress += OnShareButtonPress;
-			callback.EnableButton();
+			shareButtonCallback.OnButtonPress += OnShareButtonPress;
+			shareButtonCallback.EnableButton();
 		}
-		callback = titleButtonCallback;
-		if (callback != null)
+		if (titleButtonCallback != null)
 		{
-			callback.OnButtonPress += OnTitleButtonPress;
-			callback.EnableButton();
+			titleButtonCallback.OnButtonPress += OnTitleButtonPress;
+			titleButtonCallback.EnableButton();
 		}
-		callback = themeButtonCallback;
-		if (callback != null)
+		if (themeButtonCallback != null)
 		{
-			callback.OnButtonPress += OnThemeButtonPress;
-			callback.EnableButton();
+			themeButtonCallback.OnButtonPress += OnThemeButtonPress;
+			themeButtonCallback.EnableButton();
 		}
-		callback = scoreButtonCallback;
-		if (callback != null)
+		if (scoreButtonCallback != null)
 		{
-			callback.OnButtonPress += OnScoreButtonPress;
-			callback.EnableButton();
+			scoreButtonCallback.OnButtonPress += OnScoreButtonPress;
+			scoreButtonCallback.EnableButton();
 		}
 		
 		// Both sharing steps run on every enable, before the share button can be pressed.
@@ -85,35 +80,30 @@ public class GameOverScreen : BasicScreen
 	
 	void OnDisable()
 	{
-		ButtonClickCallback callback = newGameButtonClickCallback;
-		if (callback != null)
+		if (newGameButtonClickCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnNewGameButtonPress;
+			newGameButtonClickCallback.DisableButton();
+			newGameButtonClickCallback.OnButtonPress -= OnNewGameButtonPress;
 		}
-		callback = shareButtonCallback;
-		if (callback != null)
+		if (shareButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnShareButtonPress;
+			shareButtonCallback.DisableButton();
+			shareButtonCallback.OnButtonPress -= OnShareButtonPress;
 		}
-		callback = titleButtonCallback;
-		if (callback != null)
+		if (titleButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnTitleButtonPress;
+			titleButtonCallback.DisableButton();
+			titleButtonCallback.OnButtonPress -= OnTitleButtonPress;
 		}
-		callback = themeButtonCallback;
-		if (callback != null)
+		if (themeButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnThemeButtonPress;
+			themeButtonCallback.DisableButton();
+			themeButtonCallback.OnButtonPress -= OnThemeButtonPress;
 		}
-		callback = scoreButtonCallback;
-		if (callback != null)
+		if (scoreButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnScoreButtonPress;
+			scoreButtonCallback.DisableButton();
+			scoreButtonCallback.OnButtonPress -= OnScoreButtonPress;
 		}
 	}
 

@@ -33,11 +33,10 @@ public class GameScreen : BasicScreen
 	{
 		GameAgent.Enable();
 		
-		ButtonClickCallback callback = pauseButtonCallback;
-		if (callback != null)
+		if (pauseButtonCallback != null)
 		{
-			callback.OnButtonPress += OnPauseButtonPress;
-			callback.EnableButton();
+			pauseButtonCallback.OnButtonPress += OnPauseButtonPress;
+			pauseButtonCallback.EnableButton();
 		}
 			
 		if (AndroidButtonAgent.instance)
@@ -46,11 +45,10 @@ public class GameScreen : BasicScreen
 	
 	void OnDisable()
 	{ 
-		ButtonClickCallback callback = pauseButtonCallback;
-		if (callback != null)
+		if (pauseButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnPauseButtonPress;
+			pauseButtonCallback.DisableButton();
+			pauseButtonCallback.OnButtonPress -= OnPauseButtonPress;
 		}
 		
 		if (AndroidButtonAgent.instance)

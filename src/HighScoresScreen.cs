@@ -17,17 +17,15 @@ public class HighScoresScreen : BasicScreen
 	
 	void OnEnable()
 	{
-		ButtonClickCallback callback = backButtonCallback;
-		if (callback != null)
+		if (backButtonCallback != null)
 		{
-			callback.OnButtonPress += OnBackButtonPress;
-			callback.EnableButton();
+			backButtonCallback.OnButtonPress += OnBackButtonPress;
+			backButtonCallback.EnableButton();
 		}
-		callback = gameCenterButtonCallback;
-		if (callback != null)
+		if (gameCenterButtonCallback != null)
 		{
-			callback.OnButtonPress += OnGameCenterButtonPress;
-			callback.EnableButton();
+			gameCenterButtonCallback.OnButtonPress += OnGameCenterButtonPress;
+			gameCenterButtonCallback.EnableButton();
 		}
 		
 		List<ScoreAgent.Score> highScoreList = ScoreAgent.GetHighScores();
@@ -62,17 +60,15 @@ public class HighScoresScreen : BasicScreen
 	
 	void OnDisable()
 	{
-		ButtonClickCallback callback = backButtonCallback;
-		if (callback != null)
+		if (backButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnBackButtonPress;
+			backButtonCallback.DisableButton();
+			backButtonCallback.OnButtonPress -= OnBackButtonPress;
 		}
-		callback = gameCenterButtonCallback;
-		if (callback != null)
+		if (gameCenterButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnGameCenterButtonPress;
+			gameCenterButtonCallback.DisableButton();
+			gameCenterButtonCallback.OnButtonPress -= OnGameCenterButtonPress;
 		}
 		
 		if (AndroidButtonAgent.instance)

@@ -13,35 +13,30 @@ public class MenuScreen : BasicScreen
 	
 	void OnEnable()
 	{
-		ButtonClickCallback callback = colorsButtonCallback;
-		if (callback != null)
+		if (colorsButtonCallback != null)
 		{
-			callback.OnButtonPress += OnColorsButtonPress;
-			callback.EnableButton();
+			colorsButtonCallback.OnButtonPress += OnColorsButtonPress;
+			colorsButtonCallback.EnableButton();
 		}
-		callback = modesButtonCallback;
-		if (callback != null)
+		if (modesButtonCallback != null)
 		{
-			callback.OnButtonPress += OnModesButtonPress;
-			callback.EnableButton();
+			modesButtonCallback.OnButtonPress += OnModesButtonPress;
+			modesButtonCallback.EnableButton();
 		}
-		callback = highScoresButtonCallback;
-		if (callback != null)
+		if (highScoresButtonCallback != null)
 		{
-			callback.OnButtonPress += OnHighScoresButtonPress;
-			callback.EnableButton();
+			highScoresButtonCallback.OnButtonPress += OnHighScoresButtonPress;
+			highScoresButtonCallback.EnableButton();
 		}
-		callback = settingsButtonCallback;
-		if (callback != null)
+		if (settingsButtonCallback != null)
 		{
-			callback.OnButtonPress += OnSettingsButtonPress;
-			callback.EnableButton();
+			settingsButtonCallback.OnButtonPress += OnSettingsButtonPress;
+			settingsButtonCallback.EnableButton();
 		}
-		callback = backButtonCallback;
-		if (callback != null)
+		if (backButtonCallback != null)
 		{
-			callback.OnButtonPress += OnBackButtonPress;
-			callback.EnableButton();
+			backButtonCallback.OnButtonPress += OnBackButtonPress;
+			backButtonCallback.EnableButton();
 		}
 			
 		// Hardware back uses the same handler as the on-screen back button and is released in
@@ -52,35 +47,30 @@ public class MenuScreen : BasicScreen
 	
 	void OnDisable()
 	{
-		ButtonClickCallback callback = colorsButtonCallback;
-		if (callback != null)
+		if (colorsButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnColorsButtonPress;
+			colorsButtonCallback.DisableButton();
+			colorsButtonCallback.OnButtonPress -= OnColorsButtonPress;
 		}
-		callback = modesButtonCallback;
-		if (callback != null)
+		if (modesButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnModesButtonPress;
+			modesButtonCallback.DisableButton();
+			modesButtonCallback.OnButtonPress -= OnModesButtonPress;
 		}
-		callback = highScoresButtonCallback;
-		if (callback != null)
+		if (highScoresButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnHighScoresButtonPress;
+			highScoresButtonCallback.DisableButton();
+			highScoresButtonCallback.OnButtonPress -= OnHighScoresButtonPress;
 		}
-		callback = settingsButtonCallback;
-		if (callback != null)
+		if (settingsButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnSettingsButtonPress;
+			settingsButtonCallback.DisableButton();
+			settingsButtonCallback.OnButtonPress -= OnSettingsButtonPress;
 		}
-		callback = backButtonCallback;
-		if (callback != null)
+		if (backButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnBackButtonPress;
+			backButtonCallback.DisableButton();
+			backButtonCallback.OnButtonPress -= OnBackButtonPress;
 		}
 		
 		if (AndroidButtonAgent.instance)

@@ -9,21 +9,19 @@ public class ModesScreen : BasicScreen
 	
 	void OnEnable()
 	{
-		ButtonClickCallback callback = backButtonCallback;
-		if (callback != null)
+		if (backButtonCallback != null)
 		{
-			callback.OnButtonPress += OnBackButtonPress;
-			callback.EnableButton();
+			backButtonCallback.OnButtonPress += OnBackButtonPress;
+			backButtonCallback.EnableButton();
 		}
 	}
 	
 	void OnDisable()
 	{
-		ButtonClickCallback callback = backButtonCallback;
-		if (callback != null)
+		if (backButtonCallback != null)
 		{
-			callback.DisableButton();
-			callback.OnButtonPress -= OnBackButtonPress;
+			backButtonCallback.DisableButton();
+			backButtonCallback.OnButtonPress -= OnBackButtonPress;
 		}
 	}
 	

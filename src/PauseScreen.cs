@@ -72,41 +72,36 @@ public class PauseScreen : BasicScreen
 			scoreDescriptionController.displayString = "current score:";
 		}
 		
-		// One local is reused for all five buttons. Each += here must keep a matching -= in
-		// OnDisable, or a press would run its handler once more per enable.
-		ButtonClickCallback backButtonCallback = playButtonCallback;
-		if (backButtonCallback != null)
+		// Each += here must keep a matching -= in OnDisable, or a press would run its handler
+		// once more per enable.
+		if (playButtonCallback != null)
 		{
-			backButtonCallback.OnButtonPress += OnPlayButtonPress;
-			backButtonCallback.EnableButton();
+			playButtonCallback.OnButtonPress += OnPlayButtonPress;
+			playButtonCallback.EnableButton();
 		}
 
-		backButtonCallback = restartButtonCallback;
-		if (backButtonCallback != null)
+		if (restartButtonCallback != null)
 		{
-			backButtonCallback.OnButtonPress += OnRestartButtonPress;
-			backButtonCallback.EnableButton();
+			restartButtonCallback.OnButtonPress += OnRestartButtonPress;
+			restartButtonCallback.EnableButton();
 		}
 
-		backButtonCallback = settingsButtonCallback;
-		if (backButtonCallback != null)
+		if (settingsButtonCallback != null)
 		{
-			backButtonCallback.OnButtonPress += OnSettingsButtonPress;
-			backButtonCallback.EnableButton();
+			settingsButtonCallback.OnButtonPress += OnSettingsButtonPress;
+			settingsButtonCallback.EnableButton();
 		}
 		
-		backButtonCallback = menuButtonCallback;
-		if (backButtonCallback != null)
+		if (menuButtonCallback != null)
 		{
-			backButtonCallback.OnButtonPress += OnMenuButtonPress;
-			backButtonCallback.EnableButton();
+			menuButtonCallback.OnButtonPress += OnMenuButtonPress;
+			menuButtonCallback.EnableButton();
 		}
 
-		backButtonCallback = scoreButtonCallback;
-		if (backButtonCallback != null)
+		if (scoreButtonCallback != null)
 		{
-			backButtonCallback.OnButtonPress += OnScoreButtonPress;
-			backButtonCallback.EnableButton();
+			scoreButtonCallback.OnButtonPress += OnScoreButtonPress;
+			scoreButtonCallback.EnableButton();
 		}
 		
 		// On Android both the back and the menu keys act as Play.
@@ -119,40 +114,35 @@ public class PauseScreen : BasicScreen
 
 	void OnDisable()
 	{
-		ButtonClickCallback backButtonCallback = playButtonCallback;
-		if (backButtonCallback != null)
+		if (playButtonCallback != null)
 		{
-			backButtonCallback.DisableButton();			
-			backButtonCallback.OnButtonPress -= OnPlayButtonPress;
+			playButtonCallback.DisableButton();			
+			playButtonCallback.OnButtonPress -= OnPlayButtonPress;
 		}
 		
-		backButtonCallback = restartButtonCallback;
-		if (backButtonCallback != null)
+		if (restartButtonCallback != null)
 		{
-			backButtonCallback.DisableButton();			
-			backButtonCallback.OnButtonPress -= OnRestartButtonPress;
+			restartButtonCallback.DisableButton();			
+			restartButtonCallback.OnButtonPress -= OnRestartButtonPress;
 		}
 		
-		backButtonCallback = settingsButtonCallback;
-		if (backButtonCallback != null)
+		if (settingsButtonCallback != null)
 		{   
-			backButtonCallback.DisableButton();
-			backButtonCallback.OnButtonPress -= OnSettingsButtonPress;
+			settingsButtonCallback.DisableButton();
+			settingsButtonCallback.OnButtonPress -= OnSettingsButtonPress;
 		}
 
 
-		backButtonCallback = menuButtonCallback;
-		if (backButtonCallback != null)
+		if (menuButtonCallback != null)
 		{
-			backButtonCallback.DisableButton();
-			backButtonCallback.OnButtonPress -= OnMenuButtonPress;
+			menuButtonCallback.DisableButton();
+			menuButtonCallback.OnButtonPress -= OnMenuButtonPress;
 		}
 
-		backButtonCallback = scoreButtonCallback;
-		if (backButtonCallback != null)
+		if (scoreButtonCallback != null)
 		{
-			backButtonCallback.DisableButton();
-			backButtonCallback.OnButtonPress -= OnScoreButtonPress;
+			scoreButtonCallback.DisableButton();
+			scoreButtonCallback.OnButtonPress -= OnScoreButtonPress;
 		}
 		
 		if (AndroidButtonAgent.instance)

@@ -12,7 +12,6 @@ public class RulesScreen : BasicScreen
 	
 	void OnEnable()
 	{
-		ButtonClickCallback backButtonCallback = this.backButtonCallback;
 		if (backButtonCallback != null)
 		{
 			// Removed again in OnDisable, so each press runs this once.
@@ -23,7 +22,6 @@ public class RulesScreen : BasicScreen
 	
 	void OnDisable()
 	{
-		ButtonClickCallback backButtonCallback = this.backButtonCallback;
 		if (backButtonCallback != null)
 		{
 			backButtonCallback.DisableButton();			

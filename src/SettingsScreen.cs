@@ -43,39 +43,34 @@ public class SettingsScreen : BasicScreen
 	
 	void OnEnable()
 	{
-		ButtonClickCallback backButtonCallback = this.backButtonCallback;
 		if (backButtonCallback != null)
 		{
 			backButtonCallback.OnButtonPress += OnBackButtonPress;
 			backButtonCallback.EnableButton();
 		}
 		
-		backButtonCallback = this.audioButtonCallback;
-		if (backButtonCallback != null)
+		if (audioButtonCallback != null)
 		{
-			backButtonCallback.OnButtonPress += OnAudioButtonPress;
-			backButtonCallback.EnableButton();
+			audioButtonCallback.OnButtonPress += OnAudioButtonPress;
+			audioButtonCallback.EnableButton();
 		}
 		
-		backButtonCallback = this.vibrateButtonCallback;
-		if (backButtonCallback != null)
+		if (vibrateButtonCallback != null)
 		{
-			backButtonCallback.OnButtonPress += OnVibrateButtonPress;
-			backButtonCallback.EnableButton();
+			vibrateButtonCallback.OnButtonPress += OnVibrateButtonPress;
+			vibrateButtonCallback.EnableButton();
 		}
 		
-		backButtonCallback = this.hintsButtonCallback;
-		if (backButtonCallback != null)
+		if (hintsButtonCallback != null)
 		{
-			backButtonCallback.OnButtonPress += OnHintsButtonPress;
-			backButtonCallback.EnableButton();
+			hintsButtonCallback.OnButtonPress += OnHintsButtonPress;
+			hintsButtonCallback.EnableButton();
 		}
 		
-		backButtonCallback = this.websiteButtonCallback;
-		if (backButtonCallback != null)
+		if (websiteButtonCallback != null)
 		{
-			backButtonCallback.OnButtonPress += OnWebsiteButtonPress;
-			backButtonCallback.EnableButton();
+			websiteButtonCallback.OnButtonPress += OnWebsiteButtonPress;
+			websiteButtonCallback.EnableButton();
 		}
 		
 		// The Android back key acts like the back button. Removed in OnDisable.
@@ -102,39 +97,34 @@ public class SettingsScreen : BasicScreen
 	
 	void OnDisable()
 	{
-		ButtonClickCallback backButtonCallback = this.backButtonCallback;
 		if (backButtonCallback != null)
 		{
 			backButtonCallback.DisableButton();			
 			backButtonCallback.OnButtonPress -= OnBackButtonPress;
 		}
 		
-		backButtonCallback = this.audioButtonCallback;
-		if (backButtonCallback != null)
+		if (audioButtonCallback != null)
 		{
-			backButtonCallback.DisableButton();			
-			backButtonCallback.OnButtonPress -= OnAudioButtonPress;
+			audioButtonCallback.DisableButton();			
+			audioButtonCallback.OnButtonPress -= OnAudioButtonPress;
 		}
 		
-		backButtonCallback = this.vibrateButtonCallback;
-		if (backButtonCallback != null)
+		if (vibrateButtonCallback != null)
 		{
-			backButtonCallback.DisableButton();			
-			backButtonCallback.OnButtonPress -= OnVibrateButtonPress;
+			vibrateButtonCallback.DisableButton();			
+			vibrateButtonCallback.OnButtonPress -= OnVibrateButtonPress;
 		}
 		
-		backButtonCallback = this.hintsButtonCallback;
-		if (backButtonCallback != null)
+		if (hintsButtonCallback != null)
 		{
-			backButtonCallback.DisableButton();			
-			backButtonCallback.OnButtonPress -= OnHintsButtonPress;
+			hintsButtonCallback.DisableButton();			
+			hintsButtonCallback.OnButtonPress -= OnHintsButtonPress;
 		}
 		
-		backButtonCallback = this.websiteButtonCallback;
-		if (backButtonCallback != null)
+		if (websiteButtonCallback != null)
 		{
-			backButtonCallback.DisableButton();			
-			backButtonCallback.OnButtonPress -= OnWebsiteButtonPress;
+			websiteButtonCallback.DisableButton();			
+			websiteButtonCallback.OnButtonPress -= OnWebsiteButtonPress;
 		}
 		
 		if (AndroidButtonAgent.instance)

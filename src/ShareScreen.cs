@@ -12,7 +12,6 @@ public class ShareScreen : BasicScreen
 	
 	void OnEnable()
 	{
-		ButtonClickCallback backButtonCallback = this.backButtonCallback;
 		if (backButtonCallback != null)
 		{
 			// Removed again in OnDisable, so enabling the screen twice never adds a second
@@ -24,7 +23,6 @@ public class ShareScreen : BasicScreen
 	
 	void OnDisable()
 	{
-		ButtonClickCallback backButtonCallback = this.backButtonCallback;
 		if (backButtonCallback != null)
 		{
 			backButtonCallback.DisableButton();			

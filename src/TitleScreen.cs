@@ -17,14 +17,12 @@ public class TitleScreen : BasicScreen
 	{
 		GameAgent.Disable(); //ensure we are now on the menus
 		
-		ButtonClickCallback gameButtonCallback = this.gameButtonCallback;
 		if (gameButtonCallback != null)
 		{
 			gameButtonCallback.OnButtonPress += OnGameButtonPress;
 			gameButtonCallback.EnableButton();
 		}
 		
-		ButtonClickCallback menuButtonCallback = this.menuButtonCallback;
 		if (menuButtonCallback != null)
 		{
 			menuButtonCallback.OnButtonPress += OnMenuButtonPress;
@@ -39,14 +37,12 @@ public class TitleScreen : BasicScreen
 	
 	void OnDisable()
 	{
-		ButtonClickCallback gameButtonCallback = this.gameButtonCallback;
 		if (gameButtonCallback != null)
 		{
 			gameButtonCallback.DisableButton();			
 			gameButtonCallback.OnButtonPress -= OnGameButtonPress;
 		}
 		
-		ButtonClickCallback menuButtonCallback = this.menuButtonCallback;
 		if (menuButtonCallback != null)
 		{
 			menuButtonCallback.DisableButton();			
