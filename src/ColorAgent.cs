@@ -134,9 +134,9 @@ public class ColorAgent : MonoBehaviour
             return;
         // In 75% of rolls the positive background is white, otherwise black. The other four
         // colours are fully random.
-        bool useGrayscale = UnityEngine.Random.value < 0.75;
+        bool useWhite = UnityEngine.Random.value < 0.75;
         currentColorPack = new ColorPack(ColorPackType.Partytime,
-                                         new Color(useGrayscale ? 1.00f : 0.00f, useGrayscale ? 1.00f : 0.00f, useGrayscale ? 1.00f : 0.00f, 1.00f),
+                                         new Color(useWhite ? 1.00f : 0.00f, useWhite ? 1.00f : 0.00f, useWhite ? 1.00f : 0.00f, 1.00f),
                                          new Color(UnityEngine.Random.value, UnityEngine.Random.value, UnityEngine.Random.value, 1.00f),
                                          new Color(UnityEngine.Random.value, UnityEngine.Random.value, UnityEngine.Random.value, 1.00f),
                                          new Color(UnityEngine.Random.value, UnityEngine.Random.value, UnityEngine.Random.value, 1.00f),

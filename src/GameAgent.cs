@@ -1592,9 +1592,9 @@ public class GameAgent : MonoBehaviour
 			{
 				// Stationary goals accept the goal cell and one cell each side. Moving goals
 				// accept numHalfGoalPosts cells each side, so 2 with four posts.
-				int beginIndex = currentGoal == GoalType.Moving ? numHalfGoalPosts : 1;
-				int boardBeginPosition = (currentGoalIndex + (numCells - beginIndex)) % numCells;
-				int boardEndPosition = (currentGoalIndex + beginIndex) % numCells;
+				int cellsEachSide = currentGoal == GoalType.Moving ? numHalfGoalPosts : 1;
+				int boardBeginPosition = (currentGoalIndex + (numCells - cellsEachSide)) % numCells;
+				int boardEndPosition = (currentGoalIndex + cellsEachSide) % numCells;
 
 				if(boardBeginPosition < boardEndPosition)
 				{
@@ -1960,19 +1960,19 @@ public class GameAgent : MonoBehaviour
 				// Spacing between targets is numCells / count. Each target takes three cells, so
 				// spacing must be at least 3. Otherwise neighbouring posts share a cell and
 				// Dictionary.Add throws on the duplicate key.
-				int divisor = numCells / currentNumMultiTarget;
+				int spacing = numCells / currentNumMultiTarget;
 				for(int i = 0; i < currentNumMultiTarget; i++)
 				{
 					int pos;
 					if((currentNumMultiTarget % 2) == 0)
 					{
-						pos = (currentGoalIndex + (i * divisor)) % numCells;
+						pos = (currentGoalIndex + (i * spacing)) % numCells;
 					}
 					else
 					{
 						// Odd counts start a quarter ring in, not at the goal. With 32 cells and 3
 						// targets the spacing is 10, giving cells 8, 18 and 28.
-						pos = (Mathf.RoundToInt(numCells * 0.25f) + (i * divisor)) % numCells;
+						pos = (Mathf.RoundToInt(numCells * 0.25f) + (i * spacing)) % numCells;
 					}
 					multiPositions.Add(pos);
 					// Each centre starts as not hit. The round completes when every flag here

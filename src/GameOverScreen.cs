@@ -26,16 +26,16 @@ public class GameOverScreen : BasicScreen
 		// "n0" adds group separators, so the character count includes them: 1,234,567 is 9
 		// characters and uses the small controller, 12,345,678 is 10 and uses the big one.
 		string scoreString = scoreStruct.totalScore.ToString("n0");
-		int scoreCharactorCount = scoreString.Length;
+		int scoreCharacterCount = scoreString.Length;
 		
 		if(smallScoreController)
 		{
-			smallScoreController.enabled = scoreCharactorCount <= 9;
+			smallScoreController.enabled = scoreCharacterCount <= 9;
 			smallScoreController.displayString = scoreString;
 		}
 		if(bigScoreController)
 		{
-			bigScoreController.enabled = scoreCharactorCount > 9; //we need two separate score controllers or markit up might crash on large scores
+			bigScoreController.enabled = scoreCharacterCount > 9; //we need two separate score controllers or markit up might crash on large scores
 			bigScoreController.displayString = scoreString;
 		}
 		if(goalPostController)

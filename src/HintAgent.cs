@@ -379,18 +379,18 @@ public class HintAgent : MonoBehaviour
 		shouldDisplayHints[iType] = false;
 		PlayerPrefs.SetInt(string.Empty + type + "DisplayStatus", 0);
 		
-		bool shouldDestroyTimer = false;
+		bool isAnyHintArmed = false;
 		// Once no hint remains armed, hint display is switched off for good once the queue is
 		// empty.
 		for (int i = 0; i < shouldDisplayHints.Length; i++) 
 		{
 			if (shouldDisplayHints[i]) 
 			{
-				shouldDestroyTimer = true;
+				isAnyHintArmed = true;
 			}
 		}
 		
-		if (!shouldDestroyTimer) 
+		if (!isAnyHintArmed) 
 		{
 			StartCoroutine("WaitAndStopDisplayingHints");
 		}		
@@ -575,15 +575,15 @@ public class HintAgent : MonoBehaviour
 	{
 		isFadingOut = true;
 		
-		GameObject temp = activeHintObject;
+		GameObject fadingHintObject = activeHintObject;
 		
 		// The head is removed right away, so QueueHint sees the shorter queue during the fade.
 		hintQueue.RemoveAt(0);
 		
 		HintScreen activeScreen = null;
-		if (temp != null) 
+		if (fadingHintObject != null) 
 		{
-			activeScreen = temp.GetComponent<HintScreen>();
+			activeScreen = fadingHintObject.GetComponent<HintScreen>();
 		}
 		float duration = 1f;
 		if (activeScreen)
@@ -607,7 +607,7 @@ public class HintAgent : MonoBehaviour
 			}
 		}
 		
-		Destroy(temp);
+		Destroy(fadingHintObject);
 		
 		if (hintQueue.Count > 0) 
 		{

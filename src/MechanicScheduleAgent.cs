@@ -86,19 +86,19 @@ public class MechanicScheduleAgent : MonoBehaviour
 		// sum of 0 it returns 0.
 		int index = Random.Range(0, sumOfWeights);
 		
-		int tempInt = 0;
+		int rangeBegin = 0;
 		int type = 0;
 		// Walks the cumulative ranges. With weights {10,5,0,5}, index 12 gives 10 ≤ 12 < 15, which
 		// is type 1; zero-weight types are stepped over.
 		while (type < currentGoalWeights.Length) 
 		{
-			if (index >= tempInt + currentGoalWeights[type])
+			if (index >= rangeBegin + currentGoalWeights[type])
 			{
 				// Negative weights are not added to the running total, but they are still passed
 				// over; if index runs past every range, type ends up equal to the array length.
 				if (currentGoalWeights[type] > 0)
 				{
-					tempInt += currentGoalWeights[type];
+					rangeBegin += currentGoalWeights[type];
 				}
 				type += 1;
 			}

@@ -378,7 +378,7 @@ public class ScoreAgent : MonoBehaviour
 	{
 		if (instance)
 		{
-			return instance.internalGGetCurrentScoreStruct();
+			return instance.internalGetCurrentScoreStruct();
 		}
 		
 		return new Score(0, 0, 0, 0);
@@ -391,7 +391,7 @@ public class ScoreAgent : MonoBehaviour
 	/// <returns>
 	/// The current score struct.
 	/// </returns>
-	private Score internalGGetCurrentScoreStruct()
+	private Score internalGetCurrentScoreStruct()
 	{
 		return currentScore;
 	}
