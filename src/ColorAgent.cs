@@ -55,10 +55,6 @@ public class ColorAgent : MonoBehaviour
     private ColorPack currentColorPack;
     private bool randomize;
 
-    public ColorAgent()
-    {
-    }
-
     // used to make sure only one instance of the class is created.
     private void Awake()
     {

@@ -425,7 +425,7 @@ public class GameAgent : MonoBehaviour
 					goalPostRightObjects[i].transform.position = BoardAgent.GetPositionAt((currentGoalIndex + (i + 1)) % numCells) + Vector3.forward;
 				}
 
-				currentTargetDistance = currentTargetDistance - arcDistance;
+				currentTargetDistance -= arcDistance;
 			}
 		}
 	}
@@ -1467,7 +1467,7 @@ public class GameAgent : MonoBehaviour
 			}
 			else
 			{
-				deltaScoreLabel.text = string.Empty + deltaScore;
+				deltaScoreLabel.text = deltaScore.ToString();
 			}
 		}
 
@@ -1799,9 +1799,9 @@ public class GameAgent : MonoBehaviour
 						// Alpha fades from the leading side to the trailing side. With two posts
 						// per side and alpha from 0.4 to 1, the posts get 1.0 and 0.7 ahead, the
 						// goal 0.7, and 0.7 then 0.4 behind.
-						goalPostLeftSprites[i].alpha = (maxTargetAlpha - minTargetAlpha) * (float)(numHalfGoalPosts - i - 1) / (float)numHalfGoalPosts + minTargetAlpha;
+						goalPostLeftSprites[i].alpha = (maxTargetAlpha - minTargetAlpha) * (numHalfGoalPosts - i - 1) / numHalfGoalPosts + minTargetAlpha;
 						goalPostLeftSprites[i].enabled = true;
-						goalPostRightSprites[i].alpha = (maxTargetAlpha - minTargetAlpha) * (float)(i + 1) / (float)numHalfGoalPosts + minTargetAlpha;
+						goalPostRightSprites[i].alpha = (maxTargetAlpha - minTargetAlpha) * (i + 1) / numHalfGoalPosts + minTargetAlpha;
 						goalPostRightSprites[i].enabled = true;
 					}
 				}
@@ -1809,9 +1809,9 @@ public class GameAgent : MonoBehaviour
 				{
 					for(int i = 0; i < numHalfGoalPosts; i++)
 					{
-						goalPostLeftSprites[i].alpha = (maxTargetAlpha - minTargetAlpha) * (float)(i + 1) / (float)numHalfGoalPosts + minTargetAlpha;
+						goalPostLeftSprites[i].alpha = (maxTargetAlpha - minTargetAlpha) * (i + 1) / numHalfGoalPosts + minTargetAlpha;
 						goalPostLeftSprites[i].enabled = true;
-						goalPostRightSprites[i].alpha = (maxTargetAlpha - minTargetAlpha) * (float)(numHalfGoalPosts - i - 1) / (float)numHalfGoalPosts + minTargetAlpha;
+						goalPostRightSprites[i].alpha = (maxTargetAlpha - minTargetAlpha) * (numHalfGoalPosts - i - 1) / numHalfGoalPosts + minTargetAlpha;
 						goalPostRightSprites[i].enabled = true;
 					}
 				}
@@ -2230,7 +2230,7 @@ public class GameAgent : MonoBehaviour
 							railPostSprites[i].transform.position = newPosition + Vector3.forward;
 						}
 
-						railPostTargetDistance = railPostTargetDistance - arcDistance;
+						railPostTargetDistance -= arcDistance;
 					
 						// Update LineRenderer.
 						numVertices += railRendererDensity;
@@ -2480,7 +2480,7 @@ public class GameAgent : MonoBehaviour
 
 		if(bonusGoalIndex >= currentGoalIndex - 1)
 		{
-			bonusGoalIndex = bonusGoalIndex + 3;
+			bonusGoalIndex += 3;
 		}
 
 		// It is started by name so that StopBonusGoal's StopCoroutine("CreateBonusGoal") can stop

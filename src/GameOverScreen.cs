@@ -133,7 +133,7 @@ public class GameOverScreen : BasicScreen
 			GooglePlayGameServicesAgent.SetHasConnectedGPGS(true);
 			if(PlayGameServices.isSignedIn())
 			{
-				PlayGameServices.showShareDialog(string.Empty + ScoreAgent.GetCurrentScoreStruct().totalScore.ToString("n0") + " - Try and stop me! #circlestop", "https://play.google.com/store/apps/details?id=com.velratia.circlestop");
+				PlayGameServices.showShareDialog(ScoreAgent.GetCurrentScoreStruct().totalScore.ToString("n0") + " - Try and stop me! #circlestop", "https://play.google.com/store/apps/details?id=com.velratia.circlestop");
 			}
 		}
 	}

@@ -40,7 +40,7 @@ public class HighScoresScreen : BasicScreen
 		{
 			if(highScoreList[i].totalScore != 0)
 			{
-				highScoreString += string.Empty + highScoreList[i].totalScore.ToString("n0") + "\n";
+				highScoreString += highScoreList[i].totalScore.ToString("n0") + "\n";
 				hasScores = true;
 			}
 		}

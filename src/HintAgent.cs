@@ -359,7 +359,7 @@ public class HintAgent : MonoBehaviour
 		{
 				// A hint with empty text is never armed, so it can't be queued with blank content.
 				shouldDisplayHints[i] = (internalHintStrings[i] != string.Empty);
-				PlayerPrefs.SetInt(string.Empty + (HintType)i + "DisplayStatus", 0);
+				PlayerPrefs.SetInt((HintType)i + "DisplayStatus", 0);
 				counters[i] = 0;
 		}
 	}
@@ -377,7 +377,7 @@ public class HintAgent : MonoBehaviour
 		int iType = (int)type;
 		
 		shouldDisplayHints[iType] = false;
-		PlayerPrefs.SetInt(string.Empty + type + "DisplayStatus", 0);
+		PlayerPrefs.SetInt(type + "DisplayStatus", 0);
 		
 		bool isAnyHintArmed = false;
 		// Once no hint remains armed, hint display is switched off for good once the queue is

@@ -10,7 +10,7 @@ public class RandomRotationOnStart : MonoBehaviour
 	{
 		// Each instance starts at its own angle around z.
 		transform.localRotation = Quaternion.AngleAxis(Random.Range(0f, 360f), Vector3.forward);
-		isRotatingClockwise = Random.value < 0.5f ? true : false;
+		isRotatingClockwise = Random.value < 0.5f;
 	}
 	
 	// Update is called once per frame

@@ -364,7 +364,7 @@ public class ScoreAgent : MonoBehaviour
 	/// </returns>
 	private string internalGetCurrentScore()
 	{
-		return string.Empty + currentScore.totalScore;
+		return currentScore.totalScore.ToString();
 	}
 	
 	
@@ -483,7 +483,7 @@ public class ScoreAgent : MonoBehaviour
 		{
 			// Field order is total, goals, posts, bonus. For example, 1200 points, 3 goals, 1 post
 			// and 0 bonus goals give "1200,3,1,0". StringToScore reads this order back.
-			return string.Empty + totalScore + "," + numGoals + "," + numGoalPosts + "," + numBonusGoals;
+			return totalScore + "," + numGoals + "," + numGoalPosts + "," + numBonusGoals;
 		}
 	}
 }
