@@ -114,7 +114,7 @@ public class BoardAgent : MonoBehaviour {
 		// Each cell step is split into density sub-steps. For example, 4 cells at density 3 gives
 		// 12 points, one every 0.065 rad.
 		int realNumCells = numCellsToCreate * density;
-		float realArcDistance = ((2 * Mathf.PI) / numCells) / density;
+		float realArcDistance = arcDistance / density;
 		float beginAngle = angles[begin];
 		for (int i = 0; i < realNumCells; i++)
 		{
