@@ -212,13 +212,13 @@ public class ScoreAgent : MonoBehaviour
 		UpdateScore(newTotalScore, newNumGoals, newNumGoalPosts, newNumBonusGoals);
 		
 		//Add current score to list of high scores and sort the list
-		int index = instance.highScores.Count;
+		int index = highScores.Count;
 		
 		// When the list is full, the new score must at least tie the lowest of the ten, and a tie
 		// counts as new. An empty slot holds 0, so while one remains any score qualifies, even 0.
 		if (index == numHighScores)
 		{
-			isNewHighScore = currentScore.totalScore >= instance.highScores[index - 1].totalScore;
+			isNewHighScore = currentScore.totalScore >= highScores[index - 1].totalScore;
 		}
 		else
 		{
@@ -228,8 +228,8 @@ public class ScoreAgent : MonoBehaviour
 		// Adding before removing gives eleven entries, and the descending sort puts the lowest at
 		// index 10, which is then removed. Example: the lowest is 500 and the new score is 700, so
 		// 700 is sorted in and 500 is dropped.
-		instance.highScores.Add(currentScore);
-		instance.highScores.Sort
+		highScores.Add(currentScore);
+		highScores.Sort
 		(
 			delegate(Score score1, Score score2)
 			{
@@ -242,7 +242,7 @@ public class ScoreAgent : MonoBehaviour
 		//Remove the lowest score if the number of high scores is too large
 		if (index >= numHighScores)
 		{
-			instance.highScores.RemoveAt(index);
+			highScores.RemoveAt(index);
 		}
 		
 		// The table is saved before the leaderboard step, so the local scores are written whatever
