@@ -327,7 +327,7 @@ public class SocialAgent : MonoBehaviour
 	/// <param name="str">String.</param>
 	private void Log(string str)
     {
-        _log = _log + "\n" + str;
+        _log += "\n" + str;
         // A GUI scroll view clamps an infinite y to its end, so a view using this position shows
         // the newest line.
         _scrollPosition.y = Mathf.Infinity;
